@@ -9,8 +9,14 @@ public class CarShadowTrigger : MonoBehaviour
 
 	public void OnTriggerEnter(Collider _col)
 	{
+		CarShadowReflectionControl _car = _col.transform.root.GetComponent<CarShadowReflectionControl>();
+		if (_car != null)
+			_car.MultipleRendersColor(ShadowIntensity);
 	}
 	public void OnTriggerExit(Collider _col)
 	{
+		CarShadowReflectionControl _car = _col.transform.root.GetComponent<CarShadowReflectionControl>();
+		if (_car != null)
+			_car.MultipleRendersColor(1f);
 	}
 }

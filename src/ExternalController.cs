@@ -35,13 +35,18 @@ public class ExternalController : MonoBehaviour {
 		get {return instance;}
 	}
 
+	/// <summary>
+	/// The address the connection check asks: the setting CONNECTION_CHECK_URL, else the code's own.
+	/// </summary>
+	public static string CheckURL = System.Environment.GetEnvironmentVariable("CONNECTION_CHECK_URL") ?? "http://www.google.com/";
+
 	public IEnumerator checkInternetConnection(System.Action<bool> action)
 	{
 		yield return new WaitForEndOfFrame();
 
 		// HasConnection and CheckConnection block the main thread, the second for up to 5 seconds.
 		// The WWW request is only a fallback.
-		if(HasConnection() || CheckConnection("http://www.google.com/"))
+		if(HasConnection() || CheckConnection(CheckURL))
 		{
 			Debug.Log("CONNECTION TRUE");
 			action(true);
@@ -52,7 +57,7 @@ public class ExternalController : MonoBehaviour {
 		}
 		else
 		{
-			WWW www = new WWW("http://google.com/");
+			WWW www = new WWW(CheckURL);
 			Debug.Log("checkInternetConnection 1");
 			yield return www;
 			Debug.Log("checkInternetConnection 2");
@@ -80,7 +85,7 @@ public class ExternalController : MonoBehaviour {
 		try 
 		{
 			using (var client = new System.Net.WebClient())
-			using (var stream = client.OpenRead("http://www.google.com"))
+			using (var stream = client.OpenRead(CheckURL))
 			{
 				return true;
 			}

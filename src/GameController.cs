@@ -96,7 +96,7 @@ public class GameController : MonoBehaviour
 		else 
 		{
 			// With no saved car, the starter car depends on the language.
-			CarsLoader.LoadCar(Localiz.Lang == PublicLanguage.RU ? "Vesta" : "Legend", true);
+			CarsLoader.LoadCar(Localiz.Lang == Language.Russian ? "Vesta" : "Legend", true);
 		}
 
 		// AFTER RACE
@@ -185,7 +185,7 @@ public class GameController : MonoBehaviour
 					{
 						UIControl.VisibleCurrentCarInfo(true);
 						CarsLoader.VisibleShadowProjector(true);
-						CarsLoader.SwitchCar(Localiz.Lang == PublicLanguage.RU ? "Kopeyka" : "Bandit");
+						CarsLoader.SwitchCar(Localiz.Lang == Language.Russian ? "Kopeyka" : "Bandit");
 						CarsLoader.BuyCar(true, false);
 					});
 				}
@@ -381,7 +381,7 @@ public class GameController : MonoBehaviour
 
 	/// <summary>
 	/// Ignored while the lock timer runs. WebGL shows an ad and locks for 10 s. Elsewhere it goes
-	/// straight to the payout, which still needs RewardForRVVideoActive set.
+	/// straight to the payout.
 	/// </summary>
 	public void InvokeRewardedVideoHandler() 
 	{
@@ -403,6 +403,7 @@ public class GameController : MonoBehaviour
 		}
 		else 
 		{
+			RewardForRVVideoActive = true;
 			GetRewardForRewardedVideo();
 		}
 	}
@@ -589,7 +590,7 @@ public class GameController : MonoBehaviour
 				EventControl.CloseRaceGridButtonHandler();
 				return;
 			}
-			if (UIControl.ReturnButtonLink != UIReturnButtonLink.None) 
+			if (UIControl.ReturnButtonLink != ReturnFrom.None) 
 			{
 				UIControl.ReturnButtonHandler(false);
 			}

@@ -47,7 +47,8 @@ public enum ELBPrizeListType
     AllWithoutDuplicate,
     ForFirstTicket,
     ForAdTicket,
-    ForBuyedTicket
+    ForBuyedTicket,
+    All
 }
 
 public enum ELBPrizeType

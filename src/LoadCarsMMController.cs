@@ -445,7 +445,7 @@ public class LoadCarsMMController : MonoBehaviour {
         gameCarData.UpgradesLevels = (new int[6]);
         gameCarData.SwapCount = (0);
 
-        CarVisTunData vtd = GetEmptyVisTunData();
+        CarVisTunData vtd = GetEmptyVisTunData().Copy();
         if (_kit_id != -1)
         {
             vtd.BodyKitID = _kit_id;
@@ -497,9 +497,9 @@ public class LoadCarsMMController : MonoBehaviour {
 
     public void TradeInCar() {
         float charge = CalculateTradeInCharge();
-        // Only a positive charge the player can afford proceeds. The old car is sold first, so
-        // BuyCar saves the resulting state.
-        if (charge > 0f && GameControl.CheckMoney(charge)) {
+        // A trade without charge always proceeds; one with a charge needs the money. The old car is
+        // sold first, so BuyCar saves the resulting state.
+        if (charge <= 0f || GameControl.CheckMoney(charge)) {
             SellCar(true);
             BuyCar();
         } else {

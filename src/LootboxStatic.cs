@@ -2,26 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using System;
 
-public enum EShopSection
-{
-	None,
-	Ads,
-	Tickets,
-	Cars,
-	Rp,
-	Money,
-	Promotion,
-	Best,
-	Count
-}
-
-
-public enum ELBPrizeType
-{
-	Money,
-	Car,
-}
-
 public class LBPrizeInfo
 {
 	

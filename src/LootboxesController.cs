@@ -1,12 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-public enum ELootboxWindowState
-{
-	PlayPanel,
-	PrizeList,
-}
-
 public class LootboxesController : MonoBehaviour
 {
 	// БЛОКИ СО СТРОКАМИ

@@ -25,7 +25,7 @@ public class OpponentCollisionController : MonoBehaviour
         if (Timer > 0)
             return;       
 
-        if (name == "StreetLamp" || name == "JustPillart" || name == "TrafficLight")
+        if (name == "StreetLamp" || name == "JustPillar" || name == "TrafficLight")
         {
             RWP.PillarCrash(CI, _col.transform);
             Timer = 0.3f;

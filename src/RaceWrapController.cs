@@ -752,7 +752,7 @@ public class RaceWrapController : MonoBehaviour {
         else
         {
             DLCEnum dlcs            = BeforeRaceData.DLCStory;
-            if (dlcs != DLCEnum.none)
+            if (dlcs != DLCEnum.None)
             {
                 int raceCount       = BeforeRaceData.DLCRaceCount;
                 StoryScene SS = StoryDB.CheckDLCStory(dlcs, raceCount);
@@ -789,7 +789,7 @@ public class RaceWrapController : MonoBehaviour {
 
             RaceUI.instance.SetForcedRaceResultWindowCloseState();
 
-            StoryDB.MakeStoryScene((_win ? StorySceneE.After1Race : StorySceneE.After1RaceLose), delegate() 
+            StoryDB.MakeStoryScene((_win ? StorySceneE.After1RaceWithTrouble : StorySceneE.After1RaceWithoutTrouble), delegate() 
             {
                 SSDeactivator();
                 FindObjectOfType<RaceUI>().Exit();
@@ -823,7 +823,7 @@ public class RaceWrapController : MonoBehaviour {
             {
                 System.Action<bool>PhraseFromCurrentGirl = delegate(bool __win) 
                 {
-                    string phrase               = Localiz.GetRandomGirlPhrase(__win ? GirlPhraseTypeE.Congratulations : GirlPhraseTypeE.Consolations);                    
+                    string phrase               = Localiz.GetRandomGirlPhrase(__win ? GirlPhraseTypeE.Win : GirlPhraseTypeE.Lose);                    
                     UIWrap.ShowGirl(MiddleSceneData.BeforeRaceData.CurrentGirlID, phrase);
                     Debug.Log("PhraseFromCurrentGirl" + __win);
                 };

@@ -289,10 +289,12 @@ public static class ShopInfo {
 
 
 
-				// Buying tickets resets the stored maximum to 0, even when a higher money pack was
-				// bought earlier.
-				RP_PurchaseID = 0;
-				GC.Data.MaxPurchaseID = 0;
+				// A negative maximum means nothing was bought yet; it is raised to 0, and a larger
+				// money pack bought earlier keeps its RP multiplier.
+				if (GC.Data.MaxPurchaseID < 0) {
+					RP_PurchaseID = 0;
+					GC.Data.MaxPurchaseID = 0;
+				}
 
 				message = Localiz.Dict["SuccessTicketsPurchase"];
 				break;
@@ -348,7 +350,7 @@ public static class ShopInfo {
 						add_t = 1;
 						add_m = 45f;
 
-						if (Localiz.Lang == GameLanguages.Rus) {
+						if (Localiz.Lang == Language.Russian) {
 							_car_name = "Semerka";
 							BuyedStarterPackRus = true;
 							GC.Data.BuyedStarterPackRus = true;

@@ -229,7 +229,7 @@ public class UIEventConroller : MonoBehaviour
     public void RedirectToVK()
     {
         // Russian-language players get the VK page; everyone else gets the Facebook page.
-        if (Localiz.Lang == Language.RU)
+        if (Localiz.Lang == Language.Russian)
             Application.OpenURL("http://www.vk.com/example_page");
         else
             Application.OpenURL("https://www.facebook.com/examplepage/");
@@ -239,6 +239,6 @@ public class UIEventConroller : MonoBehaviour
     {
         // The privacy page path ends in "ru" or "en" by language.
         Application.OpenURL("http://www.studio.example/privacy-policy/games/"
-            + ((Localiz.Lang == Language.RU) ? "ru" : "en"));
+            + ((Localiz.Lang == Language.Russian) ? "ru" : "en"));
     }
 }

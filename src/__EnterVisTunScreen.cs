@@ -36,20 +36,19 @@ public class EnterVisTunScreen : RT_UIBaseScreen
 		
 		for (int i = 0; i < 3; i++)
 		{
-			// Only the first plate is checked here; the return also skips positioning of the
-			// remaining plates and the offer-notification hide at the end.
+			// Only the first plate is checked here; it is hidden and the other plates are still
+			// positioned.
 			if (i == 0 && GC.CarsLoader.GetCurrentCarDBInfo().Name == "Vesta" && GC.CarsLoader.GetVisTunData().BodyKitID > -1)
 			{
 				ButtonsUp[i].gameObject.SetActive(false);
-				return;
+				continue;
 			}
 			
-			// A missing locator hides its plate and ends the loop, so later plates keep their
-			// previous positions.
+			// A missing locator hides its plate; the later plates are still positioned.
 			if (LocatorsObjects[i] == null)
 			{
 				ButtonsUp[i].gameObject.SetActive(false);
-				return;
+				continue;
 			}
 
 			Vector3 Pos = LocatorsObjects[i].transform.position;
@@ -88,7 +87,7 @@ public class EnterVisTunScreen : RT_UIBaseScreen
 	
 	public void ChooseVisTunTypeHandler(int _type)
 	{
-		if (IsAppInstalled("com.balalaika.rt") || Localiz.Lang != ELang.Russian)
+		if (IsAppInstalled("com.balalaika.rt") || Localiz.Lang != Language.Russian)
 		{		
 			// Section values start at 1, so plate index 0 maps to the first section.
 			GameObject.FindObjectOfType<VisTunScreen>().SetMode((VisTunSectionE)(_type + 1));
