@@ -90,7 +90,12 @@ public static class Program
 	/// <summary>The texts a player sees: every active, non-empty Text.</summary>
 	public static void PrintTexts()
 	{
-		foreach (Text t in Object.FindObjectsOfType<Text>())
-			if (t.enabled && !string.IsNullOrEmpty(t.text)) Console.WriteLine("  [" + t.name + "] " + t.text.Replace("\n", " / "));
+		foreach (string t in VisibleTexts()) Console.WriteLine("  " + t);
+	}
+
+	public static string[] VisibleTexts()
+	{
+		return Object.FindObjectsOfType<Text>().Where(t => t.enabled && !string.IsNullOrEmpty(t.text))
+			.Select(t => "[" + t.name + "] " + t.text.Replace("\n", " / ")).ToArray();
 	}
 }

@@ -1,0 +1,36 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+public class StartTests
+{
+	[Fact]
+	public void NewGamePlaysIntroRacesFirstRaceAndPaysPrizeInGarage()
+	{
+		Game.NewInstall();
+		Assert.True(Game.Shows("INTRO"));
+		Game.Story();
+		Game.Do("wait 1");
+		Assert.Equal(2, Application.loadedLevel);
+		Assert.NotNull(GameObject.Find("Player"));
+		Assert.Equal(2, Object.FindObjectsOfType<Car_Controller>().Count(c => c.tag == "Opponent"));
+		Game.Do("wait 3");
+		Game.Story();
+		Game.Do("touch Player/Collider SecondRaceTroubleTrigger", "wait 5");
+		Assert.Equal(0, MiddleSceneData.AfterRaceData.FinishN);
+		Assert.True(Game.Shows("AFTER RACE"));
+		Game.Story();
+		Game.Do("wait 1");
+		Assert.Equal(0, Application.loadedLevel);
+		Game.Story();
+		Assert.True(Game.Shows("[CarNameLabel] BANDIT"));
+		string money = Game.Texts().First(t => t.StartsWith("[PlayerMoney]"));
+
+		Game.Do("quit");
+		Game.Start();
+		Assert.Contains(money, Game.Texts());
+		Assert.True(Game.Shows("[CarNameLabel] BANDIT"));
+		Assert.Equal(1, PlayerPrefs.GetInt("RacesCount"));
+	}
+}
