@@ -26,11 +26,13 @@ public class StartTests
 		Game.Story();
 		Assert.True(Game.Shows("[CarNameLabel] BANDIT"));
 		string money = Game.Texts().First(t => t.StartsWith("[PlayerMoney]"));
+		AfterRaceInfo race = MiddleSceneData.AfterRaceData;
 
 		Game.Do("quit");
 		Game.Start();
 		Assert.Contains(money, Game.Texts());
 		Assert.True(Game.Shows("[CarNameLabel] BANDIT"));
 		Assert.Equal(1, PlayerPrefs.GetInt("RacesCount"));
+		Assert.Equal(1, Game.One<DataController>().RaceStates[race.ClassIndex][race.RaceIndex]);
 	}
 }
