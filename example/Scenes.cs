@@ -72,7 +72,7 @@ public static class Scenes
 		{ "UIShopWindowController.RootPanelGO", "Title BottomText" },
 		{ "UpgradePatternPlate", "Title Level Diff Price" }, { "ReturnButtonGO", "Text" }, { "PlyaerResultPatternLine", "Place Image Name" },
 		{ "ContainerTF", "Title BottomButtons/BuyButton/Text BottomButtons/ChangeCameraButton/Text Switcher/Name Switcher/Variant Switcher/PreviousButton/Text Switcher/NextButton/Text ColorPicker" },
-		{ "LockInfoTF", "Title Text" }, { "RacePatternPlate", "Title Info Prize Result" },
+		{ "LockInfoTF", "Title Text" }, { "RacePatternPlate", "Laps Rivals Prizes Result" },
 	};
 
 	// The object a field's placeholder sits in, when the scripts show or hide it with another
@@ -98,6 +98,11 @@ public static class Scenes
 		{ "ResTrackPanel", "UIMusicController.FullMusicPanelGO" }, { "FileTrackPanel", "UIMusicController.FullMusicPanelGO" },
 		{ "ResTrackN", "UIMusicController.ResTrackPanel" }, { "ResGroupN", "UIMusicController.ResTrackPanel" }, { "FileNameL", "UIMusicController.FileTrackPanel" },
 		{ "TrackDuration", "UIMusicController.FullMusicPanelGO" }, { "TrackNumber", "UIMusicController.FullMusicPanelGO" },
+		{ "PlayPanelGO", "LootboxesController.RootGO" }, { "PrizeListPanelGO", "LootboxesController.RootGO" }, { "LeftInfoLabel", "LootboxesController.RootGO" },
+		{ "RightInfoLabel", "LootboxesController.RootGO" }, { "NoTicketsBlock", "LootboxesController.PlayPanelGO" }, { "ReadyToPlayBlock", "LootboxesController.PlayPanelGO" },
+		{ "PrizeBlock", "LootboxesController.PlayPanelGO" }, { "TicketsCountLabel", "LootboxesController.PlayPanelGO" }, { "NoTicketsDescription", "LootboxesController.NoTicketsBlock" },
+		{ "PrizePreview", "LootboxesController.PrizeBlock" }, { "PrizeNameLabel", "LootboxesController.PrizeBlock" }, { "PrizePattern", "LootboxesController.PrizeListPanelGO" },
+		{ "SectionsRootsGOs", "UIShopWindowController.RootPanelGO" },
 	};
 
 	static readonly string[] WindowWords = { "Window", "Root", "Lock", "Notification", "Pattern" };
@@ -122,6 +127,18 @@ public static class Scenes
 		Object.FindObjectOfType<RT_CameraController>().MainCameraTF = cam.transform;
 		StoryPattern(canvas);
 		Fill();
+		Windows();
+	}
+
+	// The shop's plate patterns sit in their sections, which show them to be cloned, and the
+	// lootbox's static labels in its window.
+	static void Windows()
+	{
+		UIShopWindowController shop = Object.FindObjectOfType<UIShopWindowController>();
+		for (int i = 0; i < shop.SectionsRootsGOs.Length; i++) shop.SectionsPlatePatterns[i].parent = shop.SectionsRootsGOs[i].transform;
+		shop.transform.Find("DLCBottomText").parent = shop.SectionsRootsGOs[3].transform;
+		LootboxesController lb = Object.FindObjectOfType<LootboxesController>();
+		foreach (Text t in lb.StaticLabels) t.transform.parent = lb.RootGO.transform;
 	}
 
 	static void Middle()

@@ -6,17 +6,14 @@ using UnityEngine.EventSystems;
 
 /// <summary>
 /// Garage race grid: one plate per race, a row per stage and a column per race, so plate n is
-/// RaceDatabase.RacesInfo[n]. It is open while its plates exist (CreateRaceGrid to Destroy), and
-/// Start shows only while a race is selected.
+/// RaceDatabase.RacesInfo[n]. It is open while its plates exist (CreateRaceGrid to Destroy).
 /// </summary>
 public class UI_RacePanelController : MonoBehaviour
 {
 	public GameObject RootPanelGO;
-	public GameObject StartButtonGO;
 	// Children "Laps" (laps and total distance), "Rivals", "Prizes" and "Result" hold Text; the
 	// plate's Image is tinted to show the selection.
-	public GameObject RacePatternPlate;
-	public Transform PlatesContainer;
+	public RectTransform RacePatternPlate;
 
 	GameController GC;
 	List<GameObject> Plates = new List<GameObject>();
@@ -31,18 +28,13 @@ public class UI_RacePanelController : MonoBehaviour
 	{
 		Destroy();
 		RootPanelGO.SetActive(true);
-		RacePatternPlate.SetActive(false);
 
-		Vector2 _step = RacePatternPlate.GetComponent<RectTransform>().sizeDelta;
 		for (int i = 0; i < _races.Count; i++)
 		{
 			RaceGenInfo _race = _races[i];
-			GameObject _plate = (GameObject)Instantiate(RacePatternPlate);
-			Transform _tf = _plate.transform;
-			_tf.parent = PlatesContainer;
-			_tf.localPosition = RacePatternPlate.transform.localPosition + new Vector3(_race.RaceN * _step.x, -_race.StageN * _step.y, 0);
-			_tf.localScale = Vector3.one;
-			_plate.SetActive(true);
+			RectTransform _tf = HelpUI.DuplicateTF(RacePatternPlate);
+			_tf.localPosition += new Vector3(_race.RaceN * _tf.sizeDelta.x, -_race.StageN * _tf.sizeDelta.y, 0);
+			_tf.gameObject.SetActive(true);
 
 			float _lap_dist = Array.Find(RaceDatabase.Tracks, (TrackInfo _t) => _t.ID == _race.TrackID).LapDistance;
 			HelpUI.ChildTxt(_tf, "Laps").text = _race.LapCount + Localiz.GetLocalizeRaceDistance(_race.LapCount, _lap_dist);
@@ -54,10 +46,11 @@ public class UI_RacePanelController : MonoBehaviour
 			EventTrigger.Entry _entry = new EventTrigger.Entry();
 			_entry.eventID = EventTriggerType.PointerClick;
 			_entry.callback.AddListener((eventData) => { GC.EventControl.RaceGridItemHandler(_n); });
-			_plate.AddComponent<EventTrigger>().triggers.Add(_entry);
+			_tf.gameObject.AddComponent<EventTrigger>().triggers.Add(_entry);
 
-			Plates.Add(_plate);
+			Plates.Add(_tf.gameObject);
 		}
+		RacePatternPlate.gameObject.SetActive(false);
 	}
 
 	public void RaceItemHandler(int _block_n)
@@ -91,7 +84,7 @@ public class UI_RacePanelController : MonoBehaviour
 		RootPanelGO.SetActive(false);
 	}
 
-	// Highlights plate _n (-1: none); Start needs a selection.
+	// Highlights plate _n (-1: none).
 	void Select(int _n)
 	{
 		SelectedIndex = _n;
@@ -99,6 +92,5 @@ public class UI_RacePanelController : MonoBehaviour
 		{
 			Plates[i].GetComponent<Image>().color = i == _n ? Color.yellow : Color.white;
 		}
-		StartButtonGO.SetActive(_n != -1);
 	}
 }
