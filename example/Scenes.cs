@@ -157,6 +157,8 @@ public static class Scenes
 		foreach (GameObject p in rw.PillarsPatterns) p.AddComponent<BoxCollider>();
 		rw.RivalsCarColors = new[] { Color.red, Color.white, Color.black, Color.yellow };
 		rw.EngineSoundCurve = rw.PowerConversionCurve = new AnimationCurve(new Keyframe(0, 0), new Keyframe(10000, 10000));
+		// The nitro bars are empty until a pickup fills them.
+		foreach (Image bar in wrap.GetComponent<UIWrapController>().NitroFillSprites) bar.fillAmount = 0;
 		Track();
 	}
 
@@ -166,12 +168,14 @@ public static class Scenes
 		Trigger("NitroPickup", "Untagged").AddComponent<NitroPickupTrigger>();
 		Trigger("CautionZone", "Untagged").AddComponent<CautionTrigger>();
 		Trigger("ShadowZone", "Untagged").AddComponent<CarShadowTrigger>();
-		foreach (string tag in new[] { "JustPillar", "StreetLamp", "TrafficLight" }) Named(tag).tag = tag;
+		foreach (string tag in new[] { "JustPillar", "StreetLamp", "TrafficLight" }) Trigger(tag, tag);
 		foreach (string n in new[] { "TurnTrigger", "NitroTrigger", "BrakeTrigger", "SecondRaceTroubleTrigger" }) Trigger(n, "TutorialTrigger");
 		Trigger("StartLineTraffic", "CreateTrafficOnStartLine");
 		Trigger("AnalyticsTrigger", "AnalyticsTrigger");
 		Trigger("IncreaseCullDistance", "ChangeCameraCullDistance");
 		Trigger("DecreaseCullDistance", "ChangeCameraCullDistance");
+		// The player's rear trigger (parented to the car) is where a rival closing in from behind is held back.
+		Find("UserCarRearTriggerPattern", false).tag = "UserNearTrigger";
 	}
 
 	static GameObject Trigger(string _name, string _tag)

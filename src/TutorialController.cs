@@ -1,9 +1,9 @@
 using UnityEngine;
 
 /// <summary>
-/// First-race hints. Stages: 0 turn, 1 nitro, 2 brake. The nitro hint stays until the player
-/// fires nitro (RaceWrapController.EnableUserNitro calls HideAllStages); the others hide after
-/// HintTime seconds or when another hint shows.
+/// First-race hints. Stages: 0 turn, 1 nitro, 2 brake. A hint stays until another one shows; the
+/// nitro hint hides when the player fires nitro (RaceWrapController.EnableUserNitro calls
+/// HideAllStages).
 /// </summary>
 public class TutorialController : MonoBehaviour
 {
@@ -11,9 +11,6 @@ public class TutorialController : MonoBehaviour
 	public static bool WaitNitroInput;
 
 	public GameObject[] Stages;
-	public float HintTime = 4f;
-
-	float HintTimer;
 
 	public void Init(RaceWrapController _rwc, bool _active)
 	{
@@ -35,7 +32,6 @@ public class TutorialController : MonoBehaviour
 			Stages[i].SetActive(i == _stage);
 		}
 		WaitNitroInput = _stage == 1;
-		HintTimer = WaitNitroInput ? 0 : HintTime;
 	}
 
 	public void HideAllStages()
@@ -45,15 +41,5 @@ public class TutorialController : MonoBehaviour
 			Stages[i].SetActive(false);
 		}
 		WaitNitroInput = false;
-	}
-
-	void Update()
-	{
-		if (HintTimer > 0)
-		{
-			HintTimer -= Time.deltaTime;
-			if (HintTimer <= 0)
-				HideAllStages();
-		}
 	}
 }
