@@ -122,6 +122,8 @@ public static class Scenes
 		Object.FindObjectOfType<RT_CameraController>().MainCameraTF = cam.transform;
 		StoryPattern(canvas);
 		Fill();
+		// The tuning section's colour field carries the colour picker the neon and paint sections register with.
+		Components(null).OfType<VisTunScreen>().First().ContainerTF.Find("ColorPicker").gameObject.AddComponent<ColorPicker>();
 	}
 
 	static void Middle()
