@@ -131,7 +131,8 @@ public static class Scenes
 	}
 
 	// The shop's plate patterns sit in their sections, which show them to be cloned, and the
-	// lootbox's static labels in its window.
+	// lootbox's static labels in its window; the tuning colour field carries the colour picker
+	// the neon and paint sections register with.
 	static void Windows()
 	{
 		UIShopWindowController shop = Object.FindObjectOfType<UIShopWindowController>();
@@ -139,6 +140,7 @@ public static class Scenes
 		shop.transform.Find("DLCBottomText").parent = shop.SectionsRootsGOs[3].transform;
 		LootboxesController lb = Object.FindObjectOfType<LootboxesController>();
 		foreach (Text t in lb.StaticLabels) t.transform.parent = lb.RootGO.transform;
+		Components(null).OfType<VisTunScreen>().First().ContainerTF.Find("ColorPicker").gameObject.AddComponent<ColorPicker>();
 	}
 
 	static void Middle()
