@@ -73,6 +73,7 @@ public static class Scenes
 		{ "UpgradePatternPlate", "Title Level Diff Price" }, { "ReturnButtonGO", "Text" }, { "PlyaerResultPatternLine", "Place Image Name" },
 		{ "ContainerTF", "Title BottomButtons/BuyButton/Text BottomButtons/ChangeCameraButton/Text Switcher/Name Switcher/Variant Switcher/PreviousButton/Text Switcher/NextButton/Text ColorPicker" },
 		{ "LockInfoTF", "Title Text" }, { "RacePatternPlate", "Title Info Prize Result" },
+		{ "GirlsSprites", "Lock/Text" },
 	};
 
 	// The object a field's placeholder sits in, when the scripts show or hide it with another
@@ -98,6 +99,7 @@ public static class Scenes
 		{ "ResTrackPanel", "UIMusicController.FullMusicPanelGO" }, { "FileTrackPanel", "UIMusicController.FullMusicPanelGO" },
 		{ "ResTrackN", "UIMusicController.ResTrackPanel" }, { "ResGroupN", "UIMusicController.ResTrackPanel" }, { "FileNameL", "UIMusicController.FileTrackPanel" },
 		{ "TrackDuration", "UIMusicController.FullMusicPanelGO" }, { "TrackNumber", "UIMusicController.FullMusicPanelGO" },
+		{ "NoticeLabel", "UIGraphicSettingsPanelController.RootPanelGO" },
 	};
 
 	static readonly string[] WindowWords = { "Window", "Root", "Lock", "Notification", "Pattern" };
@@ -122,6 +124,26 @@ public static class Scenes
 		Object.FindObjectOfType<RT_CameraController>().MainCameraTF = cam.transform;
 		StoryPattern(canvas);
 		Fill();
+		Panels();
+	}
+
+	// What the garage panels' scripts expect of their objects: each girl image is a button telling the
+	// picker its girl, the control settings' labels sit in their panel, the consent script in its
+	// window, and the volume slider calls the music panel.
+	static void Panels()
+	{
+		UIGirlsPanelController girls = Object.FindObjectOfType<UIGirlsPanelController>();
+		for (int i = 0; i < girls.GirlsSprites.Length; i++)
+		{
+			UIGirlWrapper w = girls.GirlsSprites[i].gameObject.AddComponent<UIGirlWrapper>();
+			w.GirlID = i;
+			girls.GirlsSprites[i].gameObject.AddComponent<Button>().onClick.AddListener(w.ClickHandler);
+		}
+		UIControlSettingsPanelController controls = Object.FindObjectOfType<UIControlSettingsPanelController>();
+		foreach (Text t in controls.StaticLabels) t.transform.parent = controls.RootPanelGO.transform;
+		Object.FindObjectOfType<GDPR>().transform.parent = Object.FindObjectOfType<UIController>().GDPR_WindowGO.transform;
+		UIMusicController music = Object.FindObjectOfType<UIMusicController>();
+		music.VolumeSlider.onValueChanged.AddListener(v => music.SliderUpdate());
 	}
 
 	static void Middle()
@@ -218,15 +240,20 @@ public static class Scenes
 		}
 	}
 
+	// The components earlier scenes filled: one kept across scenes (DontDestroyOnLoad) keeps what its own scene gave it.
+	static readonly HashSet<Component> Filled = new HashSet<Component>();
+
 	/// <summary>Fills every unset serialized field of the scene's game components, as the scene's saved references would.</summary>
 	static void Fill()
 	{
-		var done = new HashSet<Component>();
+		Filled.RemoveWhere(c => !c);
+		var done = new HashSet<Component>(Filled);
 		while (true)
 		{
 			Component[] todo = Components(null).Where(c => c.GetType().Assembly == typeof(GameController).Assembly && !done.Contains(c)).ToArray();
 			if (todo.Length == 0) break;
 			done.UnionWith(todo);
+			Filled.UnionWith(todo);
 			foreach (bool objects in new[] { true, false })
 				foreach (Component c in todo)
 					for (Type t = c.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)

@@ -18,9 +18,10 @@ namespace UnityEngine
 
 	public static class Application
 	{
-		/// <summary>Settings: GAME_DATA_DIR (the player's data, default ~/.local/share/StreetRacing) and LANG.</summary>
+		/// <summary>Settings: GAME_DATA_DIR (the player's data, default ~/.local/share/StreetRacing), GAME_INSTALL_DIR
+		/// (the game's own folder, default Data beside the binaries) and LANG.</summary>
 		public static string persistentDataPath { get { return Folder(Environment.GetEnvironmentVariable("GAME_DATA_DIR") ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "StreetRacing")); } }
-		public static string dataPath { get { return Folder(Path.Combine(AppContext.BaseDirectory, "Data")); } }
+		public static string dataPath { get { return Folder(Environment.GetEnvironmentVariable("GAME_INSTALL_DIR") ?? Path.Combine(AppContext.BaseDirectory, "Data")); } }
 		static string Folder(string _p) { Directory.CreateDirectory(_p); return _p; }
 
 		public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
