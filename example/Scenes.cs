@@ -73,6 +73,7 @@ public static class Scenes
 		{ "UpgradePatternPlate", "Title Level Diff Price" }, { "ReturnButtonGO", "Text" }, { "PlyaerResultPatternLine", "Place Image Name" },
 		{ "ContainerTF", "Title BottomButtons/BuyButton/Text BottomButtons/ChangeCameraButton/Text Switcher/Name Switcher/Variant Switcher/PreviousButton/Text Switcher/NextButton/Text ColorPicker" },
 		{ "LockInfoTF", "Title Text" }, { "RacePatternPlate", "Laps Rivals Prizes Result" },
+		{ "GirlsSprites", "Lock/Text" },
 	};
 
 	// The object a field's placeholder sits in, when the scripts show or hide it with another
@@ -103,6 +104,7 @@ public static class Scenes
 		{ "PrizeBlock", "LootboxesController.PlayPanelGO" }, { "TicketsCountLabel", "LootboxesController.PlayPanelGO" }, { "NoTicketsDescription", "LootboxesController.NoTicketsBlock" },
 		{ "PrizePreview", "LootboxesController.PrizeBlock" }, { "PrizeNameLabel", "LootboxesController.PrizeBlock" }, { "PrizePattern", "LootboxesController.PrizeListPanelGO" },
 		{ "SectionsRootsGOs", "UIShopWindowController.RootPanelGO" },
+		{ "NoticeLabel", "UIGraphicSettingsPanelController.RootPanelGO" },
 	};
 
 	static readonly string[] WindowWords = { "Window", "Root", "Lock", "Notification", "Pattern" };
@@ -132,7 +134,9 @@ public static class Scenes
 
 	// The shop's plate patterns sit in their sections, which show them to be cloned, and the
 	// lootbox's static labels in its window; the tuning colour field carries the colour picker
-	// the neon and paint sections register with.
+	// the neon and paint sections register with; each girl image is a button telling the picker
+	// its girl, the control settings' labels sit in their panel, the consent script in its
+	// window, and the volume slider calls the music panel.
 	static void Windows()
 	{
 		UIShopWindowController shop = Object.FindObjectOfType<UIShopWindowController>();
@@ -141,6 +145,18 @@ public static class Scenes
 		LootboxesController lb = Object.FindObjectOfType<LootboxesController>();
 		foreach (Text t in lb.StaticLabels) t.transform.parent = lb.RootGO.transform;
 		Components(null).OfType<VisTunScreen>().First().ContainerTF.Find("ColorPicker").gameObject.AddComponent<ColorPicker>();
+		UIGirlsPanelController girls = Object.FindObjectOfType<UIGirlsPanelController>();
+		for (int i = 0; i < girls.GirlsSprites.Length; i++)
+		{
+			UIGirlWrapper w = girls.GirlsSprites[i].gameObject.AddComponent<UIGirlWrapper>();
+			w.GirlID = i;
+			girls.GirlsSprites[i].gameObject.AddComponent<Button>().onClick.AddListener(w.ClickHandler);
+		}
+		UIControlSettingsPanelController controls = Object.FindObjectOfType<UIControlSettingsPanelController>();
+		foreach (Text t in controls.StaticLabels) t.transform.parent = controls.RootPanelGO.transform;
+		Object.FindObjectOfType<GDPR>().transform.parent = Object.FindObjectOfType<UIController>().GDPR_WindowGO.transform;
+		UIMusicController music = Object.FindObjectOfType<UIMusicController>();
+		music.VolumeSlider.onValueChanged.AddListener(v => music.SliderUpdate());
 	}
 
 	static void Middle()
@@ -241,15 +257,20 @@ public static class Scenes
 		}
 	}
 
+	// The components earlier scenes filled: one kept across scenes (DontDestroyOnLoad) keeps what its own scene gave it.
+	static readonly HashSet<Component> Filled = new HashSet<Component>();
+
 	/// <summary>Fills every unset serialized field of the scene's game components, as the scene's saved references would.</summary>
 	static void Fill()
 	{
-		var done = new HashSet<Component>();
+		Filled.RemoveWhere(c => !c);
+		var done = new HashSet<Component>(Filled);
 		while (true)
 		{
 			Component[] todo = Components(null).Where(c => c.GetType().Assembly == typeof(GameController).Assembly && !done.Contains(c)).ToArray();
 			if (todo.Length == 0) break;
 			done.UnionWith(todo);
+			Filled.UnionWith(todo);
 			foreach (bool objects in new[] { true, false })
 				foreach (Component c in todo)
 					for (Type t = c.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
