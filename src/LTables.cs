@@ -39,47 +39,12 @@ public class LTableDictData
 	public string Text { get {return text; } set { this.text = value;} }
 }
 
-/// <summary>
-/// One row: an ID and its items, separated by commas.
-/// </summary>
+// The other sheets have the same columns; a Structs row holds its items separated by commas.
 [System.Serializable]
-public class LTableStructsData
-{
-	[SerializeField]
-	string id;
-	public string ID { get {return id; } set { this.id = value;} }
+public class LTableStructsData : LTableDictData {}
 
-	[SerializeField]
-	string text;
-	public string Text { get {return text; } set { this.text = value;} }
-}
-
-/// <summary>
-/// One row: an ID and its text.
-/// </summary>
 [System.Serializable]
-public class LTableGirlsData
-{
-	[SerializeField]
-	string id;
-	public string ID { get {return id; } set { this.id = value;} }
+public class LTableGirlsData : LTableDictData {}
 
-	[SerializeField]
-	string text;
-	public string Text { get {return text; } set { this.text = value;} }
-}
-
-/// <summary>
-/// One row: an ID and its text.
-/// </summary>
 [System.Serializable]
-public class LTableStoryData
-{
-	[SerializeField]
-	string id;
-	public string ID { get {return id; } set { this.id = value;} }
-
-	[SerializeField]
-	string text;
-	public string Text { get {return text; } set { this.text = value;} }
-}
+public class LTableStoryData : LTableDictData {}
