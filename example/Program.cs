@@ -24,7 +24,8 @@ public static class Program
 			line = line.Trim();
 			if (line.Length == 0 || line.StartsWith("#")) continue;
 			Console.WriteLine("> " + line);
-			Command(line);
+			try { Command(line); }
+			catch (Exception e) when (e is FormatException || e is ArgumentException || e is IndexOutOfRangeException) { Console.WriteLine("can't read that: " + e.Message + "; " + Help); }
 		}
 		if (!EngineHost.Quitting) Application.Quit();
 		return 0;

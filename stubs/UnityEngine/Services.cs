@@ -1,7 +1,7 @@
 // Stand-in for the engine's services: Application (scenes by build index, language, folders),
 // PlayerPrefs (kept in a file), Resources (a folder shipped beside the binaries), JsonUtility
 // (System.Text.Json over serialized fields), Debug, Time, Input, Screen, GUI, WWW and the Android
-// bridge (absent on a desktop player).
+// bridge (plain holders; a desktop player has no other app installed).
 using System;
 using System.Collections.Generic;
 using System.IO;
