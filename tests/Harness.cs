@@ -13,6 +13,10 @@ using Object = UnityEngine.Object;
 
 public static class Game
 {
+	// No test asks the internet: the connection check goes to a closed port here unless a test points it at its own listener.
+	static readonly bool Offline = SetOffline();
+	static bool SetOffline() { Environment.SetEnvironmentVariable("CONNECTION_CHECK_URL", "http://127.0.0.1:9/"); return true; }
+
 	static readonly Dictionary<FieldInfo, object> Statics = new[] { typeof(GameController).Assembly, typeof(GameObject).Assembly }
 		.SelectMany(a => a.GetTypes()).Where(t => !t.IsGenericTypeDefinition)
 		.SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
