@@ -10,7 +10,7 @@ public class GarageCarTests
 	[Fact]
 	public void BrowsingShowsInfoAndPriceOrTheDlcLockThatLeadsToTheShop()
 	{
-		NewGameInGarage();
+		Game.NewGameInGarage();
 		Tap("NextCarHandler");
 		Assert.Equal("Level 3 Power 300 Steer 60", Label("CarCharacteristicsLabel"));
 		Assert.Equal("$62000", Label("Price"));
@@ -25,7 +25,7 @@ public class GarageCarTests
 	[Fact]
 	public void BuyingAndSellingACarAndATradeInWithAChargeNeedsTheMoney()
 	{
-		NewGameInGarage();
+		Game.NewGameInGarage();
 		Browse("Kopeyka");
 		Tap("BuyButtonHandler");
 		Assert.Equal("Not enough money", Label("TopText"));
@@ -54,7 +54,7 @@ public class GarageCarTests
 	[Fact]
 	public void ATradeInThatPaysThePlayerGoesThrough()
 	{
-		NewGameInGarage();
+		Game.NewGameInGarage();
 		Browse("Kopeyka");
 		Tap("TradeInButtonHandler", "YesButtonHandler", "wait 0.5");
 		Assert.Equal(new[] { "Kopeyka" }, Owned());
@@ -64,7 +64,7 @@ public class GarageCarTests
 	[Fact]
 	public void UpgradingPartsThenSwappingTheEngine()
 	{
-		NewGameInGarage();
+		Game.NewGameInGarage();
 		Tap("UpgradeButtonHandler", "UIUpgradePanelController.SwapButtonHandler");
 		Assert.Equal("Max upgrades first", Label("IW_Text"));
 		// The engine's plate comes first.
@@ -92,7 +92,7 @@ public class GarageCarTests
 	[Fact]
 	public void EachTuningSectionPreviewsAndPricesAndLeavingRestoresTheSavedLook()
 	{
-		NewGameInGarage();
+		Game.NewGameInGarage();
 		Tap("AddMoneyHandler");
 		Browse("Kopeyka");
 		Tap("BuyButtonHandler", "YesButtonHandler", "PaintButtonHandler");
@@ -114,7 +114,7 @@ public class GarageCarTests
 	[Fact]
 	public void BoughtTuningIsChargedAndSavedAndEscapeYesQuitsToAStartThatShowsItAll()
 	{
-		NewGameInGarage();
+		Game.NewGameInGarage();
 		Tap("PaintButtonHandler");
 		Section(0);
 		Next("Kit");
@@ -146,7 +146,7 @@ public class GarageCarTests
 	[Fact]
 	public void PaidTuningNeedsTheDlcAndARussianPlayerTheOtherApp()
 	{
-		NewGameInGarage();
+		Game.NewGameInGarage();
 		Tap("PaintButtonHandler");
 		Section(1);
 		Next("Set");
@@ -155,7 +155,7 @@ public class GarageCarTests
 		Tap("UIController.TunNeedDLCClickHandler");
 		Assert.True(DlcShopShown());
 
-		NewGameInGarage("ru_RU.UTF-8");
+		Game.NewGameInGarage("ru_RU.UTF-8");
 		Tap("PaintButtonHandler");
 		Section(0);
 		Assert.NotNull(Scenes.Find("SetupRTGameWindow", true));
@@ -166,7 +166,7 @@ public class GarageCarTests
 	[Fact]
 	public void OnAVestaWithABodyKitTheTuningEntryStillPlacesTheOtherPlates()
 	{
-		NewGameInGarage();
+		Game.NewGameInGarage();
 		for (int i = 0; i < 33; i++) Tap("AddMoneyHandler");
 		Browse("Vesta");
 		Tap("BuyButtonHandler", "YesButtonHandler", "PaintButtonHandler");
@@ -189,18 +189,6 @@ public class GarageCarTests
 	// The player's money, RP, level and tickets, and the car's name and info.
 	static string[] Shown() { return Game.Texts().Where(t => t.StartsWith("[Player") || t.StartsWith("[Car")).ToArray(); }
 	static bool DlcShopShown() { return GC.UIControl.ShopPanelControl.SectionsRootsGOs[(int)EShopSection.DLC].activeSelf; }
-
-	static void NewGameInGarage(string _lang = "en_US.UTF-8")
-	{
-		Game.NewInstall(_lang);
-		Game.Story();
-		Game.Do("wait 4");
-		Game.Story();
-		Game.Do("touch Player/Collider SecondRaceTroubleTrigger", "wait 5");
-		Game.Story();
-		Game.Do("wait 1");
-		Game.Story();
-	}
 
 	// A garage button's handler ("Type.Method" for another type's), or an example command.
 	static void Tap(params string[] _commands)

@@ -41,9 +41,7 @@ public class GarageSettingsTests
 	static void IntroRace()
 	{
 		ExternalController.CheckURL = Online;
-		Game.Story(); Game.Do("wait 4"); Game.Story();
-		Game.Do("touch Player/Collider SecondRaceTroubleTrigger", "wait 5"); Game.Story();
-		Game.Do("wait 1"); Game.Story();
+		Game.FirstRaceToGarage();
 	}
 
 	// Wins the second race of the grid and comes back (the check then asks _back); returns the prize shown.

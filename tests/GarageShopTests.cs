@@ -16,14 +16,7 @@ public class GarageShopTests
 	// A new game played through its first race to the garage.
 	static void Garage()
 	{
-		Game.NewInstall();
-		Game.Story();
-		Game.Do("wait 4");
-		Game.Story();
-		Game.Do("key I", "wait 3");
-		Game.Story();
-		Game.Do("wait 1");
-		Game.Story();
+		Game.NewGameInGarage();
 		Game.Do("call UIController.AcceptPrivacyPolicy");
 	}
 

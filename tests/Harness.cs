@@ -51,6 +51,24 @@ public static class Game
 
 	public static bool Shows(string _text) { return Texts().Any(t => t.Contains(_text)); }
 
+	/// <summary>A new game played through the intro and its first race, won by the race's scripted trouble, back to the garage.</summary>
+	public static void NewGameInGarage(string _lang = "en_US.UTF-8")
+	{
+		NewInstall(_lang);
+		FirstRaceToGarage();
+	}
+
+	public static void FirstRaceToGarage()
+	{
+		Story();
+		Do("wait 4");
+		Story();
+		Do("touch Player/Collider SecondRaceTroubleTrigger", "wait 5");
+		Story();
+		Do("wait 1");
+		Story();
+	}
+
 	/// <summary>Clicks through the story on screen until it ends.</summary>
 	public static void Story()
 	{
