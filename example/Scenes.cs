@@ -264,19 +264,16 @@ public static class Scenes
 	static void Fill()
 	{
 		Filled.RemoveWhere(c => !c);
-		var done = new HashSet<Component>(Filled);
 		while (true)
 		{
-			Component[] todo = Components(null).Where(c => c.GetType().Assembly == typeof(GameController).Assembly && !done.Contains(c)).ToArray();
+			Component[] todo = Components(null).Where(c => c.GetType().Assembly == typeof(GameController).Assembly && !Filled.Contains(c)).ToArray();
 			if (todo.Length == 0) break;
-			done.UnionWith(todo);
 			Filled.UnionWith(todo);
 			foreach (bool objects in new[] { true, false })
 				foreach (Component c in todo)
-					for (Type t = c.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
-						foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-							if ((f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsDefined(typeof(NonSerializedAttribute)) && objects == IsObject(f.FieldType))
-								FillField(c, f);
+					foreach (FieldInfo f in EngineHost.SerializedFields(c.GetType()))
+						if (objects == IsObject(f.FieldType))
+							FillField(c, f);
 		}
 	}
 

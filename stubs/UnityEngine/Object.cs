@@ -76,7 +76,7 @@ namespace UnityEngine
 			if (m_ActiveSelf == _value) return;
 			bool was = activeInHierarchy;
 			m_ActiveSelf = _value;
-			EngineHost.ActiveChanged(this, was);
+			EngineHost.HierarchyActiveChanged(this, was);
 		}
 
 		public void SetActiveRecursively(bool _value)
