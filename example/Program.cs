@@ -10,7 +10,7 @@ using Object = UnityEngine.Object;
 
 public static class Program
 {
-	const string Help = "commands: call Type.Method [args] [on Object] | click Object | key KeyCode | touch A B | leave A B | wait Seconds | texts | quit";
+	const string Help = "commands: call Type.Method [args] [on Object] | click Object | key KeyCode | touch A B | leave A B | wait Seconds [FrameSeconds] | texts | quit";
 
 	public static int Main(string[] _args)
 	{
@@ -48,7 +48,7 @@ public static class Program
 				EngineHost.Touch(a, b, w[0] == "leave");
 				break;
 			}
-			case "wait": EngineHost.Run(float.Parse(w[1], CultureInfo.InvariantCulture)); return;
+			case "wait": EngineHost.Run(float.Parse(w[1], CultureInfo.InvariantCulture), w.Length > 2 ? float.Parse(w[2], CultureInfo.InvariantCulture) : 1f / 30f); return;
 			case "texts": PrintTexts(); return;
 			case "quit": Application.Quit(); return;
 			default: Console.WriteLine("no such command: " + w[0] + "; " + Help); return;

@@ -77,11 +77,13 @@ public static class Scenes
 	};
 
 	// The object a field's placeholder sits in, when the scripts show or hide it with another
-	// ("Type.field"), or a holder of its own (a plain name). The longest matching prefix wins.
+	// ("Type.field", ".field" the component's own), or a holder of its own (a plain name). The longest matching prefix wins.
 	static readonly Dictionary<string, string> Parents = new Dictionary<string, string>
 	{
 		{ "IW_", "UIController.InformationWindow" }, { "CW_", "UIController.ConfirmationWindow" }, { "SLW_", "UIController.SmallLoadingWindow" },
 		{ "FLW_", "UIController.FullLoadingWindow" }, { "RateWindowT", "UIController.RateWindowGO" }, { "RateWindowC", "UIController.RateWindowGO" },
+		{ "RateWindowCloseButtonT", "UIController.RateWindowCloseButtonGO" }, { "LabelsForLocalize", ".RootGO" }, { "SpoilerPlate", ".RootGO" },
+		{ "SuspensionPlate", ".RootGO" }, { "DisksPlate", ".RootGO" },
 		{ "RateWindowRate", "UIController.RateWindowGO" }, { "BigNeedInternetWindowL", "UIController.BigNeedInternetWindowGO" },
 		{ "BigNeedInternetWindowB", "UIController.BigNeedInternetWindowGO" }, { "CurrentGirlN", "UIController.CurrentGirlGO" },
 		{ "CurrentGirlB", "UIController.CurrentGirlGO" }, { "CurrentGirlS", "UIController.CurrentGirlGO" }, { "Price", "PriceBlock" },
@@ -136,7 +138,7 @@ public static class Scenes
 	// lootbox's static labels in its window; the tuning colour field carries the colour picker
 	// the neon and paint sections register with; each girl image is a button telling the picker
 	// its girl, the control settings' labels sit in their panel, the consent script in its
-	// window, and the volume slider calls the music panel.
+	// window with its texts and buttons, and the volume slider calls the music panel.
 	static void Windows()
 	{
 		UIShopWindowController shop = Object.FindObjectOfType<UIShopWindowController>();
@@ -154,7 +156,16 @@ public static class Scenes
 		}
 		UIControlSettingsPanelController controls = Object.FindObjectOfType<UIControlSettingsPanelController>();
 		foreach (Text t in controls.StaticLabels) t.transform.parent = controls.RootPanelGO.transform;
-		Object.FindObjectOfType<GDPR>().transform.parent = Object.FindObjectOfType<UIController>().GDPR_WindowGO.transform;
+		GDPR gdpr = Object.FindObjectOfType<GDPR>();
+		gdpr.transform.parent = Object.FindObjectOfType<UIController>().GDPR_WindowGO.transform;
+		Paths(gdpr.transform, "Title Text AcceptButton/Text DeclineButton/Text");
+		gdpr.transform.Find("AcceptButton").GetComponent<Button>().onClick.AddListener(gdpr.AcceptHandler);
+		gdpr.transform.Find("DeclineButton").GetComponent<Button>().onClick.AddListener(gdpr.DeclineHandler);
+		Slider();
+	}
+
+	static void Slider()
+	{
 		UIMusicController music = Object.FindObjectOfType<UIMusicController>();
 		music.VolumeSlider.onValueChanged.AddListener(v => music.SliderUpdate());
 	}
@@ -182,6 +193,7 @@ public static class Scenes
 		Named("UIMusicController", canvas).AddComponent<UIMusicController>();
 		StoryPattern(canvas);
 		Fill();
+		Slider();
 		RaceWrapController rw = wrap.GetComponent<RaceWrapController>();
 		for (int i = 0; i < rw.RacePaths.Length; i++)
 		{
@@ -300,7 +312,8 @@ public static class Scenes
 		if (p == null) return _c.transform;
 		string[] tf = Parents[p].Split('.');
 		if (tf.Length == 1) return _c.transform.Find(tf[0]) ?? Named(tf[0], _c.transform).transform;
-		Component owner = Components(null).FirstOrDefault(c => c.GetType().Name == tf[0]);
+		Component owner = tf[0] == "" ? _c : Components(null).FirstOrDefault(c => c.GetType().Name == tf[0]);
+		if (owner != null && tf[1] != _field) FillField(owner, owner.GetType().GetField(tf[1]));
 		object target = owner == null ? null : owner.GetType().GetField(tf[1]).GetValue(owner);
 		return target is GameObject ? ((GameObject)target).transform : target as Transform ?? _c.transform;
 	}

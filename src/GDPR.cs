@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.UI;
 
 /// <summary>
 /// Ad-consent window, on UIController.GDPR_WindowGO. The answer goes to PlayerPrefs
@@ -9,6 +10,10 @@ public class GDPR : MonoBehaviour
 {
 	public void Open()
 	{
+		transform.Find("Title").gameObject.GetComponent<Text>().text = Localiz.Dict["GDPR_WindowTitle"];
+		transform.Find("Text").gameObject.GetComponent<Text>().text = Localiz.Dict["GDPR_WindowText"];
+		transform.Find("AcceptButton").Find("Text").gameObject.GetComponent<Text>().text = Localiz.Dict["GDPR_WindowAcceptButton"];
+		transform.Find("DeclineButton").Find("Text").gameObject.GetComponent<Text>().text = Localiz.Dict["GDPR_WindowDeclineButton"];
 		gameObject.SetActiveRecursively(true);
 	}
 

@@ -262,6 +262,8 @@ public class StoryDatabase : MonoBehaviour {
 		ChNameLabel = StoryPatternGO.transform.Find("PersonName").GetComponent<Text>();
 		PhraseLabel = StoryPatternGO.transform.Find("Text").GetComponent<Text>();
 		ContinueButtonLabel = StoryPatternGO.transform.Find("Button").Find("Text").GetComponent<Text>();
+		// Hidden until a story plays: MakeStoryScene shows it, EndCurrentScene hides it again.
+		StoryPatternGO.SetActiveRecursively(false);
 
 		//GarageMode determining
 		GarageMode = Application.loadedLevel == 0;

@@ -35,7 +35,7 @@ public class GarageSettingsTests
 		return url;
 	}
 
-	static void NewGame() { Game.NewInstall(); IntroRace(); }
+	static void NewGame() { Game.NewInstall(); Game.Do("click GDPR/AcceptButton"); IntroRace(); }
 
 	// From a new game's start to the garage after the intro race.
 	static void IntroRace()
@@ -103,11 +103,13 @@ public class GarageSettingsTests
 	public void ConsentAnswerReachesAdsOnLaterStartAndPolicyStaysAccepted()
 	{
 		Game.NewInstall();
-		Assert.True(Scenes.Find("GDPR_WindowGO", true) != null && Game.Shows("Privacy policy"));
-		Game.Do("call GDPR.DeclineHandler", "call UIController.AcceptPrivacyPolicy");
+		Assert.True(Game.Shows("[Text] Show ads that fit your interests?") && Game.Shows("[Text] No") && Game.Shows("Privacy policy"));
+		Game.Do("click GDPR/DeclineButton", "call UIController.AcceptPrivacyPolicy");
 		Assert.Null(Scenes.Find("GDPR_WindowGO", true));
 		Assert.Contains("consent False", Log(IntroRace));
-		Game.Do("call GameController.ChangeAdConsent", "call GDPR.AcceptHandler");
+		Game.Do("call GameController.ChangeAdConsent");
+		Assert.True(Game.Shows("[Title] Ads") && Game.Shows("[Text] Yes"));
+		Game.Do("click GDPR/AcceptButton");
 		Assert.True(EngineHost.Quitting);
 		Assert.Contains("consent True", Log(() => Game.Start()));
 		Assert.False(Game.Shows("Privacy policy") || Scenes.Find("GDPR_WindowGO", true) != null);

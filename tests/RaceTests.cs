@@ -224,7 +224,7 @@ public class RaceTests
 		foreach (bool yes in new[] { false, true })
 		{
 			FirstRace();
-			EngineHost.Run(6, 0.05f);
+			Game.Do("wait 6 0.05");
 			Assert.True(Game.Shows("Low FPS"));
 			Game.Do("call UIWrapController.LowFPS_" + (yes ? "Yes" : "No") + "Handler");
 			Assert.True(!Game.Shows("Low FPS") && Screen.width == (yes ? 853 : 1280));
@@ -232,7 +232,7 @@ public class RaceTests
 			Game.Do("call RaceUI.Restart", "wait 3");
 			Game.Story();
 			Game.Do("wait 1");
-			EngineHost.Run(6, 0.05f);
+			Game.Do("wait 6 0.05");
 			Assert.False(Game.Shows("Low FPS"));
 		}
 		Assert.Equal(1, GraphicSettings.GetCurLevel());

@@ -30,6 +30,7 @@ public class StartTests
 
 		Game.Do("quit");
 		Game.Start();
+		Assert.Null(GameObject.FindGameObjectWithTag("StoryPattern"));
 		Assert.Contains(money, Game.Texts());
 		Assert.True(Game.Shows("[CarNameLabel] BANDIT"));
 		Assert.Equal(1, PlayerPrefs.GetInt("RacesCount"));
