@@ -77,7 +77,8 @@ public static class Scenes
 	};
 
 	// The object a field's placeholder sits in, when the scripts show or hide it with another
-	// ("Type.field", ".field" the component's own), or a holder of its own (a plain name). The longest matching prefix wins.
+	// ("Type.field", or ".field" of the same component), or a holder of its own (a plain name).
+	// The longest matching prefix wins.
 	static readonly Dictionary<string, string> Parents = new Dictionary<string, string>
 	{
 		{ "IW_", "UIController.InformationWindow" }, { "CW_", "UIController.ConfirmationWindow" }, { "SLW_", "UIController.SmallLoadingWindow" },
@@ -164,6 +165,7 @@ public static class Scenes
 		Slider();
 	}
 
+	// The music panel's volume slider, in the garage and in the race.
 	static void Slider()
 	{
 		UIMusicController music = Object.FindObjectOfType<UIMusicController>();
