@@ -48,7 +48,7 @@ public static class Program
 				EngineHost.Touch(a, b, w[0] == "leave");
 				break;
 			}
-			case "wait": EngineHost.Run(float.Parse(w[1], CultureInfo.InvariantCulture), w.Length > 2 ? float.Parse(w[2], CultureInfo.InvariantCulture) : 1f / 30f); return;
+			case "wait": EngineHost.Run(float.Parse(w[1], CultureInfo.InvariantCulture), w.Length > 2 ? float.Parse(w[2], CultureInfo.InvariantCulture) : EngineHost.FrameTime); return;
 			case "texts": PrintTexts(); return;
 			case "quit": Application.Quit(); return;
 			default: Console.WriteLine("no such command: " + w[0] + "; " + Help); return;

@@ -315,8 +315,10 @@ public static class Scenes
 		string[] tf = Parents[p].Split('.');
 		if (tf.Length == 1) return _c.transform.Find(tf[0]) ?? Named(tf[0], _c.transform).transform;
 		Component owner = tf[0] == "" ? _c : Components(null).FirstOrDefault(c => c.GetType().Name == tf[0]);
-		if (owner != null && tf[1] != _field) FillField(owner, owner.GetType().GetField(tf[1]));
-		object target = owner == null ? null : owner.GetType().GetField(tf[1]).GetValue(owner);
+		FieldInfo field = owner == null ? null : owner.GetType().GetField(tf[1]);
+		// The holder is filled first, unless it is this very field (a window that prefixes its own labels).
+		if (field != null && !(owner == _c && field.Name == _field)) FillField(owner, field);
+		object target = field == null ? null : field.GetValue(owner);
 		return target is GameObject ? ((GameObject)target).transform : target as Transform ?? _c.transform;
 	}
 
