@@ -156,12 +156,12 @@ public class AdController : MonoBehaviour,IInterstitialAdListener,INonSkippableV
     }
 
     public bool CheckRewardedVideo()  {
-        bool isloaded = Appodeal.isLoaded(Appodeal.NON_SKIPPABLE_VIDEO);
+        bool isloaded = Appodeal.isLoaded(Appodeal.REWARDED_VIDEO);
         return isloaded;
     }
 
     public void ShowRewardedVideo() {
-        Appodeal.show(Appodeal.NON_SKIPPABLE_VIDEO);
+        Appodeal.show(Appodeal.REWARDED_VIDEO);
     }
 
     public void onRewardedVideoLoaded(bool _cache)

@@ -54,4 +54,10 @@ public class CarRealtimeReflection : MonoBehaviour
         CubemapCamera.transform.rotation = transform.rotation;
         return CubemapCamera.RenderToCubemap(CubemapTexture, faceMask);
     }
+
+    private void OnDestroy()
+    {
+        if (CubemapCamera) Destroy(CubemapCamera.gameObject);
+        if (CubemapTexture) Destroy(CubemapTexture);
+    }
 }

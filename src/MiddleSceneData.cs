@@ -78,13 +78,13 @@ public static class MiddleSceneData
 	/// </summary>
 	public static int CalculateUserLevel(float _rp)
 	{
-		int lvl = 0;
 		int[] rp_for_level = RPForLevels();
+		int lvl = rp_for_level.Length;
 		if(rp_for_level[0] > _rp)
 		{
 			return 1;
 		}
-		// RP at or above the last threshold matches no range and returns 0.
+		// RP at or above the last threshold matches no range and keeps the top level, 20.
 		for(int i=0;i<rp_for_level.Length-1;i++)
 		{
 			if(rp_for_level[i] <= _rp && rp_for_level[i+1] > _rp)

@@ -48,6 +48,7 @@ public class MusicController : MonoBehaviour
 
     public float LoadCurrentTimer;
     public bool StartLoad;
+    Coroutine LoadFileRoutine;
 
     #endregion
 
@@ -296,6 +297,8 @@ public class MusicController : MonoBehaviour
     {
         LoadState = true;
         LoadCurrentTimer = 0f;
+        // A file load still waiting from an earlier track stops, so it can't replace this one late.
+        if (LoadFileRoutine != null) StopCoroutine(LoadFileRoutine);
         if (ResourcesMode)
         {
             Debug.Log("LoadResourcesFile");
@@ -303,7 +306,7 @@ public class MusicController : MonoBehaviour
         }
         else
         {
-            StartCoroutine(LoadFile(TracksFiles[CurrentIndex].FullName));
+            LoadFileRoutine = StartCoroutine(LoadFile(TracksFiles[CurrentIndex].FullName));
         }
     }
 

@@ -37,7 +37,7 @@ public class OrbitalMouseCamera : MonoBehaviour
 	{
 		if (target) {
 			if(Input.GetAxis("Mouse ScrollWheel") != 0f ) 
-				distance += Input.GetAxis("Mouse ScrollWheel");
+				distance = Mathf.Clamp(distance + Input.GetAxis("Mouse ScrollWheel"), distanceMin, distanceMax);
 			
 			if (Input.GetMouseButton(0))
 			{

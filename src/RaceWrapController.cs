@@ -923,7 +923,7 @@ public class RaceWrapController : MonoBehaviour {
     public void Update()
     {
         float userCompetition               = UserCarInfo.StatControl.raceCompetition;
-        float deltaDistanceToCompet         = RaceManager.instance.raceDistance * BeforeRaceData.FullData.LapCount;        
+        float deltaDistanceToCompet         = RaceManager.instance.raceDistance * BeforeRaceData.LapCount;        
 
         // Сортировка по рейтингу       
         // Список соперников, которых нужно постепенно добавить в массив броска

@@ -413,7 +413,7 @@ public class StoryDatabase : MonoBehaviour {
 
 	/// <summary>
 	/// Order of steps: sound and garage UI are restored, the pattern is hidden, the handler runs,
-	/// and then the state is cleared.
+	/// and then the state is cleared, unless the handler has started another scene.
 	/// </summary>
 	public void EndCurrentScene() {
 		//switch off EngineSound
@@ -430,12 +430,14 @@ public class StoryDatabase : MonoBehaviour {
 		StoryPatternGO.SetActiveRecursively(false);
 
 		//Handler
+		Dictionary<CharactersE, Sprite> _ended_sprites = CurrentSceneSprites;
 		if (CurrentSceneEndHandler != null) {
 			// The handler runs while CurrentScene and the sprites are still set.
 			CurrentSceneEndHandler();
 		}
 
-		//clean
+		//clean, unless the handler has started another scene (each scene gets its own sprites)
+		if (CurrentSceneSprites != _ended_sprites) return;
 		CurrentScene = null;
 		CurrentSceneEndHandler = null;
 		CurrentSceneSprites = null;

@@ -624,7 +624,7 @@ public class UIController : MonoBehaviour {
 		if(_vis) {
 			// The int overload of Random range excludes the upper bound, so the loading background
 			// is picked from 1 to 7.
-			Sprite _background_sprite = Resources.Load("LoadingBackgrounds\\" + UnityEngine.Random.RandomRange(1, 8), typeof(Sprite)) as Sprite;
+			Sprite _background_sprite = Resources.Load("LoadingBackgrounds/" + UnityEngine.Random.RandomRange(1, 8), typeof(Sprite)) as Sprite;
 			FullLoadingWindow.transform.Find("Background").GetComponent<Image>().sprite = _background_sprite;
 			MiddleSceneData.LoadBackground = _background_sprite;
 

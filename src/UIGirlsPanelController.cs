@@ -110,9 +110,10 @@ public class UIGirlsPanelController : MonoBehaviour
         }
         else
         {
-            GarageSoundController.Instance.PlayUIClick();
             if (_sprite_state == 1)
             {
+                // Only the selected girl clicks, so a panel update plays one click.
+                GarageSoundController.Instance.PlayUIClick();
                 NameLabel.text = Localiz.GetGirlName(g.ID_Name);
                 BonusLabel.text = Localiz.GetGirlBonus(g);
             }

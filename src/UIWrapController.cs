@@ -317,7 +317,7 @@ public class UIWrapController : MonoBehaviour {
 		    
 		    _tmp.Find("Image").gameObject.GetComponent<Image>().sprite = 
 			(Sprite)Resources.Load(
-			    "RivalsPhotos\\Sprites\\" +
+			    "RivalsPhotos/Sprites/" +
 			    (_racer_id + 1).ToString(), typeof(Sprite)
 			);
 		    
@@ -350,7 +350,7 @@ public class UIWrapController : MonoBehaviour {
 		
 		// sometimes crash
 		if (ResultWindowPlayerLevelFill == null)
-			yield return null;
+			yield break;
 		if (!ResultWindowPlayerLevelFill.gameObject.active)
 			yield return new WaitForEndOfFrame ();
 
@@ -375,10 +375,14 @@ public class UIWrapController : MonoBehaviour {
 		// bar 2 to 0.4. The buttons are visible only while the value is positive.
 		if(_value > 2f) {
 		    NitroFillSprites[2].fillAmount = Mathf.Min(_value - 2f, 3f);
+		} else {
+		    NitroFillSprites[2].fillAmount = 0f;
 		}
 		
 		if(_value > 1f) {
 		    NitroFillSprites[1].fillAmount = Mathf.Min(_value - 1f, 2f);
+		} else {
+		    NitroFillSprites[1].fillAmount = 0f;
 		}
 		
 		if(_value >= 0f) {
@@ -403,7 +407,7 @@ public class UIWrapController : MonoBehaviour {
 	    
 	    // The background is chosen from files 1 to 6, since the upper bound of the int range is
 	    // exclusive.
-	    Sprite _tmp_sprite = (Sprite)Resources.Load("LoadingBackgrounds\\" + UnityEngine.Random.RandomRange(1,7).ToString(), typeof(Sprite));
+	    Sprite _tmp_sprite = (Sprite)Resources.Load("LoadingBackgrounds/" + UnityEngine.Random.RandomRange(1,7).ToString(), typeof(Sprite));
 	    
 	    LoadingWindowGO.transform.Find("Background").GetComponent<Image>().sprite = _tmp_sprite;
 	    

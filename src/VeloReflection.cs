@@ -113,6 +113,9 @@ public class VeloReflection : MonoBehaviour {
 		    CubemapTexture.isCubemap = true;
 		    
 		    CubemapTexture.hideFlags = HideFlags.HideAndDontSave;
+		    // A texture made again after OnDisable replaces the destroyed one on the material.
+		    if(RenderCubeAvailable == 1)
+			gameObject.GetComponent<MeshRenderer>().material.SetTexture("_Cube", CubemapTexture);
 	    }
 	    
 	    CubemapCamera.transform.position = transform.position;
@@ -132,7 +135,7 @@ public class VeloReflection : MonoBehaviour {
     /// UpdateCubemap call.
     /// </summary>
     void OnDisable () {
-	    DestroyImmediate(CubemapCamera);
+	    if (CubemapCamera) DestroyImmediate(CubemapCamera.gameObject);
 	    DestroyImmediate(CubemapTexture);
     }
 }

@@ -102,7 +102,7 @@ public class GarageShopTests
 	}
 
 	[Fact]
-	public void ANewLevelThreeOpensTheAmateurOffer()
+	public void ANewLevelThreeOpensTheAmateurOfferAndTopRPShowsTheTopLevel()
 	{
 		Garage();
 		Buy("BuyMoneyPackHandler 3", "main.forth");
@@ -112,6 +112,11 @@ public class GarageShopTests
 		Game.Do("call UIController.CloseRateWindow");
 		Race(5, "key I");
 		Assert.True(Game.Shows("[PlayerLevel] 3L") && Game.Shows("[OfferName] AMATEUR"));
+		// RP past the last level's threshold keeps the top level.
+		GameController game = Game.One<GameController>();
+		game.Data.CurrentRP &= MiddleSceneData.RPForLevels()[19];
+		game.CalculateAndUpdateUserInfo();
+		Assert.True(Game.Shows("[PlayerLevel] 20L"));
 	}
 
 	[Fact]

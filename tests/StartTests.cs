@@ -13,6 +13,7 @@ public class StartTests
 		Game.Story();
 		Game.Do("wait 1");
 		Assert.Equal(2, Application.loadedLevel);
+		Assert.NotNull(MiddleSceneData.LoadBackground);
 		Assert.NotNull(GameObject.Find("Player"));
 		Assert.Equal(2, Object.FindObjectsOfType<Car_Controller>().Count(c => c.tag == "Opponent"));
 		Game.Do("wait 3");
@@ -23,6 +24,7 @@ public class StartTests
 		Game.Story();
 		Game.Do("wait 1");
 		Assert.Equal(0, Application.loadedLevel);
+		Assert.NotNull(MiddleSceneData.LoadBackground);
 		Game.Story();
 		Assert.True(Game.Shows("[CarNameLabel] BANDIT"));
 		string money = Game.Texts().First(t => t.StartsWith("[PlayerMoney]"));
@@ -35,5 +37,15 @@ public class StartTests
 		Assert.True(Game.Shows("[CarNameLabel] BANDIT"));
 		Assert.Equal(1, PlayerPrefs.GetInt("RacesCount"));
 		Assert.Equal(1, Game.One<DataController>().RaceStates[race.ClassIndex][race.RaceIndex]);
+	}
+
+	[Fact]
+	public void AStoryWhoseEndStartsAnotherPlaysThatOneThrough()
+	{
+		Game.NewGameInGarage();
+		StoryDatabase story = Game.One<StoryDatabase>();
+		story.MakeStoryScene(StorySceneE.After2RaceInGarage, () => story.MakeStoryScene(StorySceneE.IntroScene));
+		Game.Story();
+		Assert.Null(GameObject.FindGameObjectWithTag("StoryPattern"));
 	}
 }

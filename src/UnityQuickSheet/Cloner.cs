@@ -26,8 +26,7 @@ namespace UnityQuickSheet
             }
             else if (type.IsArray)
             {
-                Type elementType = Type.GetType(
-                     type.FullName.Replace("[]", string.Empty));
+                Type elementType = type.GetElementType();
                 var array = obj as Array;
                 Array copied = Array.CreateInstance(elementType, array.Length);
                 for (int i = 0; i < array.Length; i++)
@@ -42,9 +41,10 @@ namespace UnityQuickSheet
 
                 object toret = Activator.CreateInstance(obj.GetType());
 
-                System.Reflection.FieldInfo[] fields = type.GetFields(BindingFlags.Public |
-                            BindingFlags.NonPublic | BindingFlags.Instance);
-                foreach (System.Reflection.FieldInfo field in fields)
+                // A base class's private fields are declared on it alone, so each class up the chain is read.
+                for (Type declaring = type; declaring != null; declaring = declaring.BaseType)
+                foreach (System.Reflection.FieldInfo field in declaring.GetFields(BindingFlags.Public |
+                            BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly))
                 {
                     object fieldValue = field.GetValue(obj);
                     if (fieldValue == null)

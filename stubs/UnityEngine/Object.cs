@@ -152,6 +152,7 @@ namespace UnityEngine
 		internal bool m_Awoken, m_Started;
 
 		public Coroutine StartCoroutine(IEnumerator _routine) { return EngineHost.StartCoroutine(this, _routine); }
+		public void StopCoroutine(Coroutine _routine) { _routine.m_Done = true; }
 		public static void print(object _message) { Debug.Log(_message); }
 	}
 

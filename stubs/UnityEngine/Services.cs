@@ -82,17 +82,17 @@ namespace UnityEngine
 	{
 		static readonly Dictionary<string, Object> s_Cache = new Dictionary<string, Object>();
 
-		/// <summary>The folder: RESOURCES_DIR (default the Resources folder beside the binaries).</summary>
+		/// <summary>The folder: RESOURCES_DIR (default the Resources folder beside the binaries). Only '/' separates folders, as on a device.</summary>
 		static string Root { get { return Environment.GetEnvironmentVariable("RESOURCES_DIR") ?? Path.Combine(AppContext.BaseDirectory, "Resources"); } }
 
 		internal static void ClearCache() { s_Cache.Clear(); }
 
 		public static Object Load(string _path, Type _type)
 		{
-			string key = _path.Replace('\\', '/') + "|" + _type.Name;
+			string key = _path + "|" + _type.Name;
 			Object cached;
 			if (s_Cache.TryGetValue(key, out cached)) return cached;
-			string file = Find(_path.Replace('\\', '/'));
+			string file = Find(_path);
 			if (file == null) return null;
 			Object o;
 			if (typeof(ScriptableObject).IsAssignableFrom(_type)) o = (Object)JsonUtility.FromJson(File.ReadAllText(file), _type);
