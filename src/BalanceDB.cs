@@ -4,8 +4,7 @@ using UnityEngine;
 public static class BalanceDB
 {
     /// <summary>
-    /// Each engine swap adds 30% to upgrade prices, but CalculatePricesForUpgrade uses its own
-    /// literal 0.3f rather than reading this field.
+    /// Each engine swap adds 30% to upgrade prices.
     /// </summary>
     public static float INCREASE_PU_PRICE_BY_SWAP_K = 0.3f;
     public static float REDUCE_PU_VALUE_BY_UPGRADE_LEVEL = 1.1f;
@@ -32,7 +31,6 @@ public static class BalanceDB
     public static float[] CalculateUpgradesDiff(int _swap_count, int[] _upgrades_level, float _base_power, float _correction_k)
     {
         float[] result = new float[6];
-        float k = 1;
         float summ = 0;
         // Full power is reached when every upgrade has both levels: 1.0 + 1.0*1.1 = 2.1.
         for (int i = 0; i < 6; i++)
@@ -44,12 +42,12 @@ public static class BalanceDB
             // Levels above 1 count as 1, so only levels 0 and 1 differ.
             int level = Mathf.Min(_upgrades_level[i], 1);
             // На каждую следующую прокачку мощность становится на 10% сильнее
-            float f2 = 1;
+            float level_k = 1;
             if (level == 1)
             {
-                f2 = BalanceDB.REDUCE_PU_VALUE_BY_UPGRADE_LEVEL;
+                level_k = BalanceDB.REDUCE_PU_VALUE_BY_UPGRADE_LEVEL;
             }
-            result[i] = (UpgradesK[i] * k * f2 * 100 / ( summ)) * (_correction_k);
+            result[i] = (UpgradesK[i] * level_k * 100 / summ) * _correction_k;
         }
         return result;
     }
@@ -68,16 +66,16 @@ public static class BalanceDB
         float[] result = new float[6];
         for (int i = 0; i < 6; i++)
         {
-            int f4 = _upgrades_level[i];
-            float f3 = 1;
+            int level = _upgrades_level[i];
+            float level_k = 1;
             // Only a level of exactly 1 takes the 1.1 factor. Any other level uses 1.
-            if (f4 == 1)
+            if (level == 1)
             {
-                f3 = BalanceDB.REDUCE_PU_VALUE_BY_UPGRADE_LEVEL;
+                level_k = BalanceDB.REDUCE_PU_VALUE_BY_UPGRADE_LEVEL;
             }
             // Car levels above 10 use the level-10 price. A car level below 1 gives a negative
             // index and throws.
-            result[i] = (UpgradesK[i] * f3 * 100 / (summ)) * BalanceDB.PowerUnitPriceByCarLevel[Mathf.Min(_car_level - 1, 9)] * (1 + _swap_count * 0.3f) / 1000;
+            result[i] = (UpgradesK[i] * level_k * 100 / summ) * BalanceDB.PowerUnitPriceByCarLevel[Mathf.Min(_car_level - 1, 9)] * (1 + _swap_count * INCREASE_PU_PRICE_BY_SWAP_K) / 1000;
         }
 
         return result;
@@ -86,7 +84,7 @@ public static class BalanceDB
     public static float CalculatePriceForSwap(int _car_level)
     {
         // Level 1 gives 200*5/1000 = 1.0. Level 10 and above give 5.5.
-        float pricePU = BalanceDB.PowerUnitPriceByCarLevel[UnityEngine.Mathf.Min(_car_level - 1, 9)] * 5;
+        float pricePU = BalanceDB.PowerUnitPriceByCarLevel[Mathf.Min(_car_level - 1, 9)] * 5;
         return pricePU / 1000;
     }
 
@@ -107,8 +105,6 @@ public static class BalanceDB
         // _swap_count + 1. Example: 1 swap with no upgrades gives 2.1/2.1 = 1.0.
         for (int i = 0; i < _swap_count; i++)
         {
-            float f1 = 1;
-
             // Первые уровни прокачки на пере, влияют меньше (давали игроку большую мощность на старте)
             float count_upgrade_torque = 0;
             for (int j = 0; j < 6; j++)
@@ -130,12 +126,10 @@ public static class BalanceDB
                 
             }
 
-            torqueK += count_upgrade_torque * (f1);
+            torqueK += count_upgrade_torque;
         }
         
-        torqueK = torqueK / ( summ);
-
-        return torqueK;
+        return torqueK / summ;
     }
 
     public static float CalculatePriceForVisualTuning(float _car_price, VisTunSectionE _section, int _set = 0)

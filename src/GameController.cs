@@ -32,7 +32,7 @@ public class GameController : MonoBehaviour
 
 	void Start()
 	{
-		bool mMusicEnabled = false;
+		bool mExternalJustInitialized = false;
 
 		// Balance and the car list come before Data.Init, and ShopInfo and CarsDB.Init read from
 		// Data, so this order must hold.
@@ -85,7 +85,7 @@ public class GameController : MonoBehaviour
 		if (ExternalController.Instance == null) 
 		{
 			ExControl.Init ();
-			mMusicEnabled = true;
+			mExternalJustInitialized = true;
 		} 
 
 		Debug.Log("pre test");
@@ -124,9 +124,9 @@ public class GameController : MonoBehaviour
 				// 5000 credits 5.
 				if(_race_finish_n < 3) 
 				{
-					float _rnd_prize = MiddleSceneData.BeforeRaceData.PrizeCost[_race_finish_n] / 1000.0f;
+					float _prize = MiddleSceneData.BeforeRaceData.PrizeCost[_race_finish_n] / 1000.0f;
 
-					ChangeMoney(_rnd_prize);
+					ChangeMoney(_prize);
 				}
 
 				float _cur_rp = (float)Data.CurrentRP;
@@ -192,7 +192,7 @@ public class GameController : MonoBehaviour
 				else if(Data.RacesCount == 2) 
 				{
 					// Index 2 in GirlsDatabase.Girls.
-					Data.CurrentGirlID = (int)2;
+					Data.CurrentGirlID = 2;
 
 					StoryDB.MakeStoryScene(StorySceneE.After2RaceInGarage, () => 
 					{
@@ -258,17 +258,16 @@ public class GameController : MonoBehaviour
 		else 
 		{
 			Debug.Log("MiddleSceneData.AfterRaceData == null");
-			// Before any race the intro story plays, and then a HotHatch table is built for class
-			// 0 and loading is shown.
+			// Before any race the intro story plays, and then a HotHatch table is built, its first
+			// race is filled and loading is shown.
 			if(Data.RacesCount == 0) 
 			{
 				StoryDB.MakeStoryScene(StorySceneE.IntroScene, () => 
 				{
 					SaveData();
 
-					int _class_id = 0;
 					RacesDB.GenerateRaceTable(CarClassEnum.HotHatch);
-					RacesDB.FillBeforeRaceInfo(_class_id);
+					RacesDB.FillBeforeRaceInfo(0);
 
 					UIControl.VisibleFullLoadingWindow(true);
 				});
@@ -306,7 +305,7 @@ public class GameController : MonoBehaviour
 		{
 			// Level 2 is set only when the external services already existed and the start window
 			// was closed before.
-			if(!mMusicEnabled) 
+			if(!mExternalJustInitialized) 
 			{
 				GraphicSettings.SetLevel (2);
 			}

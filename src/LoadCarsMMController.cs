@@ -7,7 +7,7 @@ public class LoadCarsMMController : MonoBehaviour {
     private CarDatabase CarsDB;
     private GameController GameControl;
 
-    private Object CurrentCar;
+    private GameObject CurrentCar;
     private List<string> CarsCollections;
     private int CurrentCarIndex;
     private Transform CurrentCarTF;
@@ -30,7 +30,7 @@ public class LoadCarsMMController : MonoBehaviour {
         // appear in CarsCollection for browsing and arrows to line up.
         CurrentCar = (GameObject)GameObject.Instantiate(Resources.Load("URPlayerCars/" + _name, typeof(GameObject)));
 
-        Transform car = ((GameObject)CurrentCar).transform;
+        Transform car = CurrentCar.transform;
         CurrentCarIndex = CarsCollections.IndexOf(_name);
 
         car.position = CarPosition.localPosition;
@@ -53,9 +53,9 @@ public class LoadCarsMMController : MonoBehaviour {
             Destroy(car.Find("Body").Find("driver").gameObject);
         }
 
-        FlareController carObjectFlareController = (car.gameObject).AddComponent<FlareController>();
+        FlareController carObjectFlareController = car.gameObject.AddComponent<FlareController>();
 
-        VisTunComp = (car.gameObject).AddComponent<InitializeVisualTuning>();
+        VisTunComp = car.gameObject.AddComponent<InitializeVisualTuning>();
         VisTunComp.Init(_name, null, false);
 
         CarDBInfo dbData = CarsDB.CarsData.Find((CarDBInfo _c) => { return (_c.Name == _name); });
@@ -82,7 +82,7 @@ public class LoadCarsMMController : MonoBehaviour {
         if (cgData != null)
         {
             GameControl.UIControl.SetCarUpdradedLevel();
-            GameControl.Data.CurrentCar = (dbData.Name);
+            GameControl.Data.CurrentCar = dbData.Name;
             GameControl.SaveData();
         } else
         {
@@ -125,9 +125,9 @@ public class LoadCarsMMController : MonoBehaviour {
             // Before the first race an unowned car is previewed with body kit 0, zero suspension
             // distance and a yellow body.
             if (GameControl.Data.RacesCount < 1) {
-                visTunData.BodyKitID = (0);
-                visTunData.SuspDistance = (0f);
-                visTunData.BodyColor = (Color.yellow);
+                visTunData.BodyKitID = 0;
+                visTunData.SuspDistance = 0f;
+                visTunData.BodyColor = Color.yellow;
             }
         }
 
@@ -141,18 +141,18 @@ public class LoadCarsMMController : MonoBehaviour {
     public CarVisTunData GetEmptyVisTunData() {
         return new CarVisTunData {
             BodyColor = VisTunComp.GetBodyColor(),
-            BodyKitID = (-1),
+            BodyKitID = -1,
             NeonType = NeonTypeE.None,
             NeonColor = Color.red,
-            SpoilerID = (-1),
-            SuspDistance = (0.5f),
+            SpoilerID = -1,
+            SuspDistance = 0.5f,
             SuspLimits = CurrentCarDBData.SuspLimits,
             WheelData = CurrentCarDBData.WheelData
         };
     }
 
     public CarVisTunData GetVisTunData() {
-        return (CurrentCarGameData.VisTunData);
+        return CurrentCarGameData.VisTunData;
     }
 
     /// <summary>
@@ -162,7 +162,7 @@ public class LoadCarsMMController : MonoBehaviour {
     public void UpdateVisTunData(CarVisTunData _new_vtd, VisTunSectionE _section) {
         if (CurrentCarGameData != null)
         {
-            CurrentCarGameData.VisTunData = (_new_vtd);
+            CurrentCarGameData.VisTunData = _new_vtd;
         }
 
         if (_section == VisTunSectionE.Paint)
@@ -271,16 +271,16 @@ public class LoadCarsMMController : MonoBehaviour {
             int lvl = CurrentCarGameData.UpgradesLevels[_upg_id] + 1;
             // Fraction of the current 100-torque step before the upgrade, e.g. 350 gives 50 and is
             // shown as 0.5.
-            float t_pr1 = GetCurrentCarTorque(false) % 100f;
+            float step_before = GetCurrentCarTorque(false) % 100f;
 
             // Both the runtime list and the save data list are updated so they stay in step.
             CarsDB.BuyedCars.Find((CarGameInfo _c) => { return (_c.DB_Info.Name == DBData.Name); }).UpgradesLevels[_upg_id] = lvl;
             GameControl.Data.BuyedCars.Find((CarLoadInfo _c) => { return (_c.Name == DBData.Name); }).UpgradesLevels[_upg_id] = lvl;
-            float t_pr = GetCurrentCarTorque(false) % 100f;
+            float step_after = GetCurrentCarTorque(false) % 100f;
             // An exact multiple of 100 is shown as a full step (1.0), not an empty one. For
             // example, 400 gives 100, not 0.
-            if (t_pr == 0) {
-                t_pr = 100f;
+            if (step_after == 0) {
+                step_after = 100f;
             }
 
             GameControl.ChangeMoney(-price);
@@ -288,7 +288,7 @@ public class LoadCarsMMController : MonoBehaviour {
 
             UpgradeCarParamsLines();
             // Must follow the level change so the window shows the new torque.
-            GameControl.UIControl.UpgradePanelControl.OpenAUWindow(_upg_id, CurrentCarGameData.Level, t_pr1/100f, t_pr/100f);
+            GameControl.UIControl.UpgradePanelControl.OpenAUWindow(_upg_id, CurrentCarGameData.Level, step_before/100f, step_after/100f);
             GameControl.SaveData();            
         } else {
             GameControl.UIControl.OpenNotEnoughMoneyWindowGO();
@@ -343,11 +343,11 @@ public class LoadCarsMMController : MonoBehaviour {
     }
 
     public CarDBInfo GetCurrentCarDBInfo() {
-        return (CurrentCarDBData);
+        return CurrentCarDBData;
     }
 
     public int GetCurrentCarLevel() {
-        return (CurrentCarGameData.Level);
+        return CurrentCarGameData.Level;
     }
 
     public float GetCurrentCarVisTorque(bool _with_bonus = true) {
@@ -363,32 +363,32 @@ public class LoadCarsMMController : MonoBehaviour {
 
         // The bonus multiplier applies only when GetCurrentGirlBonus returns 0. Otherwise the
         // multiplier is 1.
-        float price_mult = 1f + ((int)GameControl.GetCurrentGirlBonus() == 0 ? GameControl.GetCurrentGirlBonusValue() : 0f);
+        float power_mult = 1f + (GameControl.GetCurrentGirlBonus() == GirlBonusType.PowerPercent ? GameControl.GetCurrentGirlBonusValue() : 0f);
         // For example, MaxSpeed 200 with K 0.5 gives 250. A bonus of 0.1 gives 275. Unowned cars
         // use K = 0.
-        float torque = Mathf.RoundToInt((dBData.MaxSpeed + 100f * (gameData != null ? CalculateTotalTorqueK() : 0f)) * (_with_bonus ? price_mult : 1f));
+        float torque = Mathf.RoundToInt((dBData.MaxSpeed + 100f * (gameData != null ? CalculateTotalTorqueK() : 0f)) * (_with_bonus ? power_mult : 1f));
 
         return torque;
     }
 
     public string GetCurrentCarName() {
         if (CurrentCarGameData != null) {
-            return (CurrentCarGameData.DB_Info.Name);
+            return CurrentCarGameData.DB_Info.Name;
         }
 
-        return (CurrentCarDBData.Name);
+        return CurrentCarDBData.Name;
     }
 
     public int[] GetCurrentCarUpgradeLevels() {
-        return (CurrentCarGameData.UpgradesLevels);
+        return CurrentCarGameData.UpgradesLevels;
     }
 
     public Color GetCurrentCarColor() {
-        return (CurrentCarGameData.BodyColor);
+        return CurrentCarGameData.BodyColor;
     }
 
     public void VisibleShadowProjector(bool _vis) {
-        GameObject.Find("ShadowProjector").GetComponent<Projector>().enabled = (_vis);
+        GameObject.Find("ShadowProjector").GetComponent<Projector>().enabled = _vis;
     }
 
     public void OpenBuyCarWindow() {
@@ -441,9 +441,9 @@ public class LoadCarsMMController : MonoBehaviour {
         CarDBInfo dBData = CurrentCarDBData;
         // A new car starts at StartLevel with six upgrades at 0 and no swaps.
         CarGameInfo gameCarData = new CarGameInfo(dBData);
-        gameCarData.Level = (dBData.StartLevel);
-        gameCarData.UpgradesLevels = (new int[6]);
-        gameCarData.SwapCount = (0);
+        gameCarData.Level = dBData.StartLevel;
+        gameCarData.UpgradesLevels = new int[6];
+        gameCarData.SwapCount = 0;
 
         CarVisTunData vtd = GetEmptyVisTunData().Copy();
         if (_kit_id != -1)
@@ -468,11 +468,11 @@ public class LoadCarsMMController : MonoBehaviour {
 
         // Re-read from the list so the current data points at the entry that was just stored.
         CurrentCarGameData = CarsDB.BuyedCars.Find((CarGameInfo _c) => { return (_c.DB_Info.Name == dBData.Name); });
-        GameControl.Data.CurrentCar = (dBData.Name);
+        GameControl.Data.CurrentCar = dBData.Name;
 
         if (!_prize)
         {
-            if (_first_story_buy == true)
+            if (_first_story_buy)
             {
                 // The first story purchase always costs 10, not the car price.
                 GameControl.ChangeMoney(-10);
@@ -524,7 +524,7 @@ public class LoadCarsMMController : MonoBehaviour {
         int carLoadInd = GameControl.Data.BuyedCars.FindIndex((CarLoadInfo _c) => { return (_c.Name == _car_info.DB_Info.Name); });
         GameControl.Data.BuyedCars.RemoveAt(carLoadInd);
 
-        if (_tradein == false) {            
+        if (!_tradein) {            
             // Direction 0 reloads the car at the current, clamped index.
             SwitchCar(0);
             GameControl.SaveData();
@@ -534,7 +534,7 @@ public class LoadCarsMMController : MonoBehaviour {
     }
 
     public void HideCurrentCar() {
-        ((GameObject)CurrentCar).SetActiveRecursively(false);
+        CurrentCar.SetActiveRecursively(false);
         VisTunComp.HideCurrentShadow();
     }
 

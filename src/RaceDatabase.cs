@@ -97,10 +97,9 @@ public class RaceDatabase : MonoBehaviour
 				float boost = 500f;
 				// Rival torque grows with car level and stage, e.g. level 5 gives 460, 557, 604
 				// before correction.
-				float toq = cur_lvl * 100 + (stage == 0 ? -40 : -10) + stage*47;
-				float weg = 1000f;
-				toq *= torque_correction;
-				Debug.Log("!!! CARS TORQUE = " + toq);
+				float torque = cur_lvl * 100 + (stage == 0 ? -40 : -10) + stage*47;
+				torque *= torque_correction;
+				Debug.Log("!!! CARS TORQUE = " + torque);
 				int id = -1;
 				// Picks six distinct tracks from six entries, so the loop relies on Tracks holding
 				// at least six unique IDs.
@@ -162,7 +161,7 @@ public class RaceDatabase : MonoBehaviour
 					{
 						is_won = true;
 					}
-					else if(((int)diff == 0 && state < 4) || (diff == RaceDiffE.Medium && state < 4))
+					else if((diff == RaceDiffE.Easy && state < 4) || (diff == RaceDiffE.Medium && state < 4))
 					{
 						is_success = true;
 					}
@@ -173,25 +172,25 @@ public class RaceDatabase : MonoBehaviour
 				float rew = BalanceDB.RaceRewardsByCarLevel[Mathf.Min(cur_lvl-1, 11)];
 				// Stage multipliers are 0.7, 1 and 1.3.
 				rew *= (stage == 1 ? 1 : stage == 0 ? 0.7f : 1.3f); 
-				float prize1 = rew;
+				float prize_money = rew;
 				float[] rps = new float[]{700, 900, 1100};
-				float prize3 = rps[stage];
+				float prize_rp = rps[stage];
 
 				if(girl_bonus_type == GirlBonusType.PrizeCostPercent)
 				{
-					prize1 *= 1+GirlVal;
+					prize_money *= 1+GirlVal;
 				}
 				if(girl_bonus_type == GirlBonusType.PrizeRPParcent)
 				{
-					prize3 *= 1+GirlVal;
+					prize_rp *= 1+GirlVal;
 				}
 				if(girl_bonus_type == GirlBonusType.MakeRivalsWeakPercent)
 				{
-					toq *= 1-GirlVal;
+					torque *= 1-GirlVal;
 				}
 				if(ShopInfo.RP_Multiply > 1)
 				{
-					prize3 *= ShopInfo.RP_Multiply;
+					prize_rp *= ShopInfo.RP_Multiply;
 				}
 
 				RaceGenInfo data = new RaceGenInfo();
@@ -200,8 +199,8 @@ public class RaceDatabase : MonoBehaviour
 				data.RivalsCount = rivals;
 
 				data.CarBoost = boost;
-				data.CarRivalTorque = toq;
-				data.CarWeight = weg;
+				data.CarRivalTorque = torque;
+				data.CarWeight = 1000f;
 				data.NitroDurationBonus = (girl_bonus_type == GirlBonusType.NitroPercent) ? GirlVal : 0;
 				data.AIWanderDistance = c_inf.AIWanderDistance;
 				data.AICautionAmount = c_inf.AIWanderValue;
@@ -216,8 +215,8 @@ public class RaceDatabase : MonoBehaviour
 				data.Success = is_success;
 				// Lower places get half and a quarter of the money, and a third and a fifth of the
 				// RP.
-				data.PrizeMoney = new float[]{prize1, prize1/2, prize1/4};
-				data.PrizeRP = new float[]{prize3, prize3/3, prize3/5};
+				data.PrizeMoney = new float[]{prize_money, prize_money/2, prize_money/4};
+				data.PrizeRP = new float[]{prize_rp, prize_rp/3, prize_rp/5};
 
 				RacesInfo.Add(data);
 			}
@@ -249,8 +248,8 @@ public class RaceDatabase : MonoBehaviour
 		_data.PrizeCost = rdata.PrizeMoney;
 		_data.PrizeRPs = rdata.PrizeRP;
 
-		_data.UserCar = first_race ? (Localiz.Lang == 0 ? "Vesta" : "Legend") : GameControl.CarsLoader.GetCurrentCarName();
-		_data.UserCarColor = first_race ? (Localiz.Lang == 0 ? new Color32(178,255,0,255) : new Color32(0,26,122,255)) : GameControl.CarsLoader.GetCurrentCarColor();
+		_data.UserCar = first_race ? (Localiz.Lang == Language.Russian ? "Vesta" : "Legend") : GameControl.CarsLoader.GetCurrentCarName();
+		_data.UserCarColor = first_race ? (Localiz.Lang == Language.Russian ? new Color32(178,255,0,255) : new Color32(0,26,122,255)) : GameControl.CarsLoader.GetCurrentCarColor();
 		_data.UserCarTorque = first_race ? 650 : GameControl.CarsLoader.GetCurrentCarTorque(true);
 		// Find returns null when no car has that name.
 		_data.CarDBInfo = GameControl.CarsDB.CarsData.Find((CarDBInfo _c)=> { return _c.Name == _data.UserCar; });
