@@ -23,7 +23,7 @@ public class AdController : MonoBehaviour,IInterstitialAdListener,INonSkippableV
     /// </summary>
     public void Init(){
 		Debug.Log("AdController.Start() " + Initalized);
-        if (Initalized == true)
+        if (Initalized)
             return;
         Initalized = true;
         var consent = PlayerPrefs.GetInt("result_gdpr",0) == 1;
@@ -156,8 +156,7 @@ public class AdController : MonoBehaviour,IInterstitialAdListener,INonSkippableV
     }
 
     public bool CheckRewardedVideo()  {
-        bool isloaded = Appodeal.isLoaded(Appodeal.REWARDED_VIDEO);
-        return isloaded;
+        return Appodeal.isLoaded(Appodeal.REWARDED_VIDEO);
     }
 
     public void ShowRewardedVideo() {
@@ -181,7 +180,7 @@ public class AdController : MonoBehaviour,IInterstitialAdListener,INonSkippableV
         AnalyticsController.Instance.SendEvent("rewarded_ad", "show_appodeal");
     }
 
-    public void onRewardedVideoClosed(bool _v)
+    public void onRewardedVideoClosed(bool _finished)
     {
         print("Video closed");
     }

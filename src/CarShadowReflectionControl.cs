@@ -48,8 +48,7 @@ public class CarShadowReflectionControl : MonoBehaviour
 		Renders = new List<MeshRenderer>();
 		DelayedColors = new List<DelayedColor>();
 		MemoryColors = new List<MemoryColor>();
-		Transform _tf = this.transform;
-		RecursivellyFindMeshRenderers(_tf);
+		RecursivellyFindMeshRenderers(transform);
 	}
 
 	/// <summary>

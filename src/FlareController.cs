@@ -193,11 +193,6 @@ public class FlareController : MonoBehaviour
 			
 			bool _cameraIsLeft = false;
 			
-			float _carX = CarTF.position.x;
-			float _cameraX = CameraTF.position.x;
-			
-			float _carToCamDist = Mathf.Abs(_carX - _cameraX);
-			
 			// A camera closer to the car's right side point is first marked left, then the flag is
 			// inverted, so the final value is true when the camera is on the car's left.
 			if(Vector3.Distance(CameraTF.position, CarTF.position + CarTF.right) < Vector3.Distance(CameraTF.position, CarTF.position))
@@ -335,8 +330,8 @@ public class FlareController : MonoBehaviour
 		
 		float _abDif = 360 - (_a - _b);
 		
-		int __i = 0;
-		while(_abDif >= 180 && ++__i < 5)
+		int _i = 0;
+		while(_abDif >= 180 && ++_i < 5)
 		{
 			_abDif = Mathf.Abs(360 - _abDif);
 		}

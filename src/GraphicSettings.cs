@@ -46,18 +46,18 @@ static public class GraphicSettings
         if (curr_level == 2)
             return;
 
-        var projects = GameObject.FindObjectsOfType<Projector>();
-        for (int i = 0; i < projects.Length; i++)
+        var projectors = GameObject.FindObjectsOfType<Projector>();
+        for (int i = 0; i < projectors.Length; i++)
         {
             // Light projectors go off only at low level. Other projectors stay on only at normal
             // level, and only under a root whose name contains "Player".
-            if (projects[i].name.Contains("LightProjector"))
+            if (projectors[i].name.Contains("LightProjector"))
             {
                 if (curr_level == 0)
-                    projects[i].enabled = false;
+                    projectors[i].enabled = false;
             }
-            else if (curr_level != 1 || !projects[i].transform.root.name.Contains("Player"))
-                projects[i].enabled = false;
+            else if (curr_level != 1 || !projectors[i].transform.root.name.Contains("Player"))
+                projectors[i].enabled = false;
         }
 
         // The car shadow light and all lens flares go off at both low and normal level.
@@ -101,12 +101,12 @@ static public class GraphicSettings
         // The low-FPS window may show once in the first race (count 0) and once in the fourth
         // (count 3), never at low level.
         int r_count = PlayerPrefs.GetInt("RacesCount", 0);
-        bool sh_n1 = (PlayerPrefs.GetInt("ShowedLFPSWindowDuring1Race", 0) == 1) ? true : false;
-        bool sh_n2 = (PlayerPrefs.GetInt("ShowedLFPSWindowDuring4Race", 0) == 1) ? true : false;
+        bool showed_in_1_race = PlayerPrefs.GetInt("ShowedLFPSWindowDuring1Race", 0) == 1;
+        bool showed_in_4_race = PlayerPrefs.GetInt("ShowedLFPSWindowDuring4Race", 0) == 1;
 
-        if (r_count == 0 && !sh_n1)
+        if (r_count == 0 && !showed_in_1_race)
             return true;
-        if (r_count == 3 && !sh_n2)
+        if (r_count == 3 && !showed_in_4_race)
             return true;
         
         return false;

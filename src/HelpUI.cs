@@ -29,7 +29,7 @@ static public class HelpUI
         block_tf.Find("ScoreValue").gameObject.GetComponent<Text>().text = _score.ToString();
         block_tf.Find("UnitBlock").Find("UnitTitle").gameObject.GetComponent<Text>().text =
             Localiz.Dict["CarRatingScoreUnit"];
-        Image backgr_img = ((RectTransform)block_tf).gameObject.GetComponent<Image>();
+        Image backgr_img = block_tf.gameObject.GetComponent<Image>();
         backgr_img.color = _color;
     }
 
@@ -46,14 +46,14 @@ static public class HelpUI
         // rect is copied into a new texture, which needs a readable source texture.
         if (sprite.rect.width != sprite.texture.width)
         {
-            Texture2D newText = new Texture2D((int)sprite.rect.width, (int)sprite.rect.height);
+            Texture2D newTex = new Texture2D((int)sprite.rect.width, (int)sprite.rect.height);
             Color[] newColors = sprite.texture.GetPixels((int)sprite.textureRect.x, 
                                                          (int)sprite.textureRect.y,
                                                          (int)sprite.textureRect.width, 
                                                          (int)sprite.textureRect.height );
-            newText.SetPixels( newColors );
-            newText.Apply();
-            return newText;
+            newTex.SetPixels( newColors );
+            newTex.Apply();
+            return newTex;
         }
         else
             return sprite.texture;
@@ -95,8 +95,8 @@ static public class HelpUI
 
     static public void SetY(RectTransform _tf, float _y)
     {
-        Vector3 local_vec = ((RectTransform)_tf).localPosition;
+        Vector3 local_vec = _tf.localPosition;
         local_vec.y = _y;
-        ((RectTransform)_tf).localPosition = local_vec;
+        _tf.localPosition = local_vec;
     }
 }

@@ -237,8 +237,7 @@ public static class Localiz
 
 	public static string GetStoryPhrase(string _id)
 	{
-		string						res = StoryData[_id];
-		return res;
+		return StoryData[_id];
 	}
 
 	public static string GetGirlName(string _id)
@@ -271,9 +270,8 @@ public static class Localiz
 
 	public static string		RP(float _rp)
 	{
-		float					f = (float)_rp / 1000f;
-		string					rounded = f.ToString("R0.0K");
-		return rounded;
+		float					f = _rp / 1000f;
+		return f.ToString("R0.0K");
 	}
 
 	public static string		UserLevel(int _level)

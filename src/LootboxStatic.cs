@@ -23,10 +23,6 @@ public class LBPrizeInfo
 
 public class LootboxStatic
 {
-	public LootboxStatic()
-	{
-	}
-	
 	
 	/// <summary>
 	/// Money values are in thousands, so 50 is shown as 50000. The 50 entry is in every list, so
@@ -68,11 +64,11 @@ public class LootboxStatic
 		else
 		{
 			// формируем копию коллекции машин
-			List<string> 	tmp_collection = new List<string>();
+			List<string> 	prize_cars = new List<string>();
 			for(int i = 0; i < cdb.CarsCollection.Count; i++)
 			{
 				string 		car_name = cdb.CarsCollection[i];
-				tmp_collection.Add(car_name);
+				prize_cars.Add(car_name);
 			}
 			if(_list_type != ELBPrizeListType.All)
 			{
@@ -85,30 +81,30 @@ public class LootboxStatic
 				// отхлестываем лишние
 				if(best_car != string.Empty)
 				{
-					int		index = tmp_collection.IndexOf(best_car);
+					int		index = prize_cars.IndexOf(best_car);
 					// Keeps Banshee and every car after it in collection order.
-					tmp_collection.RemoveRange(0, index);
+					prize_cars.RemoveRange(0, index);
 				}
 				else if(worst_car != string.Empty)
 				{
-					int		index = tmp_collection.IndexOf(worst_car);
+					int		index = prize_cars.IndexOf(worst_car);
 					// Drops Torino and every car listed after it.
-					while(tmp_collection.Count > index)
-						tmp_collection.RemoveAt(tmp_collection.Count - 1);
+					while(prize_cars.Count > index)
+						prize_cars.RemoveAt(prize_cars.Count - 1);
 				}
 			}
 			// убираем купленные машинки
 			for(int i = 0; i < cdb.BuyedCars.Count; i++)
 			{
 				// Removes only the first match, one entry per owned car.
-				int			idx = tmp_collection.IndexOf(cdb.BuyedCars[i].DB_Info.Name);
+				int			idx = prize_cars.IndexOf(cdb.BuyedCars[i].DB_Info.Name);
 				if(idx != -1)
-					tmp_collection.RemoveAt(idx);
+					prize_cars.RemoveAt(idx);
 			}
 			// добавляем машины, которые не куплены
-			for(int i = 0; i < tmp_collection.Count; i++)
+			for(int i = 0; i < prize_cars.Count; i++)
 			{
-				prizes.Add(new LBPrizeInfo(tmp_collection[i]));
+				prizes.Add(new LBPrizeInfo(prize_cars[i]));
 			}
 		}
 

@@ -81,7 +81,7 @@ public class LootboxesController : MonoBehaviour
 	public void 				PlayButtonHandler()
 	{
 		// --- отключаем кнопку открытия сундука ---
-		((GameObject)ReadyToPlayBlock.Find("OpenBoxButton").gameObject).SetActiveRecursively(false);
+		ReadyToPlayBlock.Find("OpenBoxButton").gameObject.SetActiveRecursively(false);
 		// --- текст о том, что осталось N тикетов ---
 		GC.ChangeTickets(-1);
 		UpdateTicketsCount();
@@ -95,32 +95,32 @@ public class LootboxesController : MonoBehaviour
 		else if(Data.FirstLootboxIsOpened)
 			prize_list_mode = ELBPrizeListType.ForAdTicket;
 		var 	prizes = LootboxStatic.GeneratePrizesList(prize_list_mode);
-		var 	prizeID = prizes[Random.RandomRange(0, prizes.Length)];
+		var 	prize = prizes[Random.RandomRange(0, prizes.Length)];
 		// Set only after the mode is chosen, so the first open still draws from the first-ticket
 		// list.
 		Data.FirstLootboxIsOpened = true;
 		// деньги
-		if(prizeID.Type == ELBPrizeType.Money)
+		if(prize.Type == ELBPrizeType.Money)
 		{
-			((Image)PrizePreview).GetComponent<Image>().sprite = (Sprite)Resources.Load("money", typeof(Sprite));
+			PrizePreview.GetComponent<Image>().sprite = (Sprite)Resources.Load("money", typeof(Sprite));
 			// Prize money is in thousands, so 50 is shown as 50000.
-			PrizeNameLabel.text = string.Format(Localiz.Dict["LootboxMoneyPrize"], prizeID.Money * 1000);
-			GC.ChangeMoney(prizeID.Money);
+			PrizeNameLabel.text = string.Format(Localiz.Dict["LootboxMoneyPrize"], prize.Money * 1000);
+			GC.ChangeMoney(prize.Money);
 		}
 		// машинка
 		else
 		{
-			((Image)PrizePreview).GetComponent<Image>().sprite = (Sprite)Resources.Load(prizeID.CarName.ToLower(), typeof(Sprite));
-			PrizeNameLabel.text = prizeID.CarName.ToUpper() + "!";
-			GC.CarsLoader.SwitchCar(prizeID.CarName);
+			PrizePreview.GetComponent<Image>().sprite = (Sprite)Resources.Load(prize.CarName.ToLower(), typeof(Sprite));
+			PrizeNameLabel.text = prize.CarName.ToUpper() + "!";
+			GC.CarsLoader.SwitchCar(prize.CarName);
 			GC.UIControl.SetMenuMode(MenuMode.None);
 			GC.CarsLoader.BuyCar(false, true, -1);
 		}
 		// For two seconds GoToGarageHandler ignores taps so the prize message stays readable.
 		// Update counts this down.
 		TimerAfterGetReward = 2f;
-		((GameObject)ReadyToPlayBlock.gameObject).SetActiveRecursively(false);
-		((GameObject)PrizeBlock.gameObject).SetActiveRecursively(true);
+		ReadyToPlayBlock.gameObject.SetActiveRecursively(false);
+		PrizeBlock.gameObject.SetActiveRecursively(true);
 	}
 
 	public void 				ReturnButtonHandler()
@@ -224,7 +224,7 @@ public class LootboxesController : MonoBehaviour
 			int			ypos = i / 7;
 
 			// клонируем основу (билет в первом приближении)
-			Transform	new_prize = (Instantiate(((GameObject)PrizePattern.gameObject))).transform;
+			Transform	new_prize = Instantiate(PrizePattern.gameObject).transform;
 			new_prize.parent = PrizePattern.parent;
 			new_prize.localScale = PrizePattern.localScale;
 
@@ -243,7 +243,7 @@ public class LootboxesController : MonoBehaviour
 			{
 				// Car plates carry no text. The car sprite goes on the plate's own Image.
 				label.text = string.Empty;
-				((GameObject)new_prize.gameObject).GetComponent<Image>().sprite = (Sprite)Resources.Load(prize_info.CarName.ToLower(), typeof(Sprite));
+				new_prize.gameObject.GetComponent<Image>().sprite = (Sprite)Resources.Load(prize_info.CarName.ToLower(), typeof(Sprite));
 			}
 			PrizePlates.Add(new_prize.gameObject);
 		}

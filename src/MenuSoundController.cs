@@ -20,11 +20,6 @@ public class MenuSoundController : MonoBehaviour
             // The static field lets other scripts reach the menu ambience source without a
             // reference; it is overwritten each time scene 1 starts.
             BackgroundMusicS = CreateAudioSource(GameObject.Find("EnviromentSound").transform, BackgroundMusic, true, 128);
-            GameObject forestObj = GameObject.Find("Trees");
-            GameObject streetObj = GameObject.Find("StreetLights");
-            GameObject[] sobj = new GameObject[2];
-            GameObject[] fobj = new GameObject[7];
-            GameObject[] stobj = new GameObject[7];
         }
     }
 

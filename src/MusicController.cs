@@ -32,8 +32,8 @@ public class MusicController : MonoBehaviour
     private List<string> validExtensions;
     private string TrackPath;
     private float Timer;
-    private float TempVolume;
     private float TargetVolume;
+    private float CurrentVolume;
     private float CurrentTrackDuration;
     private string CurrentTrackName;
     private float OldVolumeTime;
@@ -95,8 +95,8 @@ public class MusicController : MonoBehaviour
         LoadCurrentTimer = 0f;
         FailLoadCount = 0;
 
-        TargetVolume = 0f;
-        TempVolume = 0.5f;
+        CurrentVolume = 0f;
+        TargetVolume = 0.5f;
         validExtensions = new List<string> { ".mp3" };
         // On mobile the user folder sits under persistentDataPath because dataPath is not writable
         // there.
@@ -154,16 +154,16 @@ public class MusicController : MonoBehaviour
 
     public void SetForcedVolumeQuickly(float _volume)
     {
-        // The volume jumps straight to the value with no fade, because target and requested volume
+        // The volume jumps straight to the value with no fade, because current and target volume
         // are set equal.
-        TargetVolume = TempVolume = _volume;
+        CurrentVolume = TargetVolume = _volume;
         AudioS.volume = _volume;
 
-        if (TargetVolume == 0f)
+        if (CurrentVolume == 0f)
         {
             NullVolumeLevel();
         }
-        else if (AudioS.clip != null && AudioS.enabled == false)
+        else if (AudioS.clip != null && !AudioS.enabled)
         {
             AudioS.enabled = true;
             AudioS.Play();
@@ -179,12 +179,12 @@ public class MusicController : MonoBehaviour
         if (_time != 0f)
         {
             OldVolumeTime = _time;
-            OldVolumeValue = TempVolume;
+            OldVolumeValue = TargetVolume;
         }
-        TempVolume = _volume;
+        TargetVolume = _volume;
 
         // Silence is applied at once only when the faded volume has already reached zero.
-        if (TargetVolume == TempVolume && TempVolume == 0f)
+        if (CurrentVolume == TargetVolume && TargetVolume == 0f)
         {
             NullVolumeLevel();
         }
@@ -254,9 +254,9 @@ public class MusicController : MonoBehaviour
         if (ResourcesMode && AudioS.clip != null)
         {
             AudioS.Stop();
-            var temp = AudioS.clip;
+            var oldClip = AudioS.clip;
             AudioS.clip = null;
-            Resources.UnloadAsset(temp);
+            Resources.UnloadAsset(oldClip);
         }
 
         AudioS.clip = CurrentClip;
@@ -326,8 +326,7 @@ public class MusicController : MonoBehaviour
 
     private void LoadResourcesFile()
     {
-        AudioClip tempClip = (AudioClip)Resources.Load("BaseMusic/" + Tracks[CurrentIndex], typeof(AudioClip));
-        CurrentClip = tempClip;
+        CurrentClip = (AudioClip)Resources.Load("BaseMusic/" + Tracks[CurrentIndex], typeof(AudioClip));
 
         PlayCurrent();
     }
@@ -345,7 +344,7 @@ public class MusicController : MonoBehaviour
 
     void Update()
     {
-        if (TargetVolume != 0f)
+        if (CurrentVolume != 0f)
         {
             Timer += Time.deltaTime;
         }
@@ -375,22 +374,22 @@ public class MusicController : MonoBehaviour
             }
         }
 
-        if (TargetVolume != TempVolume)
+        if (CurrentVolume != TargetVolume)
         {
-            // Fades toward the requested volume at 0.8 per second, so 0 to 0.5 takes about 0.63 s.
+            // Fades toward the target volume at 0.8 per second, so 0 to 0.5 takes about 0.63 s.
             // A sign flip means the step overshot, so the volume snaps to the goal.
-            float dir = Mathf.Sign(TempVolume - TargetVolume);
-            TargetVolume += dir * (0.8f * Time.deltaTime);
-            if (Mathf.Sign(TempVolume - TargetVolume) != dir)
+            float dir = Mathf.Sign(TargetVolume - CurrentVolume);
+            CurrentVolume += dir * (0.8f * Time.deltaTime);
+            if (Mathf.Sign(TargetVolume - CurrentVolume) != dir)
             {
-                TargetVolume = TempVolume;
+                CurrentVolume = TargetVolume;
             }
-            AudioS.volume = TargetVolume;
-            if (TargetVolume == 0f)
+            AudioS.volume = CurrentVolume;
+            if (CurrentVolume == 0f)
             {
                 NullVolumeLevel();
             }
-            else if (AudioS.clip != null && AudioS.enabled == false)
+            else if (AudioS.clip != null && !AudioS.enabled)
             {
                 AudioS.enabled = true;
                 AudioS.Play();
@@ -399,7 +398,7 @@ public class MusicController : MonoBehaviour
 
         // A load still pending after 2.5 s counts as failed. After up to three skips to the next
         // track, or at once with a single track, the player falls back to built-in track 0.
-        if (LoadState == true)
+        if (LoadState)
         {
             LoadCurrentTimer += Time.deltaTime;
             if (LoadCurrentTimer > 2.5f)
@@ -410,7 +409,7 @@ public class MusicController : MonoBehaviour
                     ++FailLoadCount;
                     // If no load has started yet, the counter is reset and failures keep stepping
                     // through tracks.
-                    if (StartLoad == false)
+                    if (!StartLoad)
                     {
                         //если первая попытка воспроизведения музыки неудачна, то:
                         //обнуляем счётчик 

@@ -16,8 +16,8 @@ public class OpponentCollisionController : MonoBehaviour
 
     public void OnTriggerEnter(Collider _col) {
 
-        string name = _col.gameObject.tag;
-        if (name == "UserNearTrigger")
+        string col_tag = _col.gameObject.tag;
+        if (col_tag == "UserNearTrigger")
         {
             RWP.StifleRivalCar(CI);
         }
@@ -25,7 +25,7 @@ public class OpponentCollisionController : MonoBehaviour
         if (Timer > 0)
             return;       
 
-        if (name == "StreetLamp" || name == "JustPillar" || name == "TrafficLight")
+        if (col_tag == "StreetLamp" || col_tag == "JustPillar" || col_tag == "TrafficLight")
         {
             RWP.PillarCrash(CI, _col.transform);
             Timer = 0.3f;

@@ -53,9 +53,7 @@ public class OrbitalMouseCamera : MonoBehaviour
 					y = dy / 20f;
 				}
 
-				int _ind = Application.loadedLevel;
-
-				if (EventSystem.current != null && EventSystem.current.IsPointerOverGameObject() == false || EventSystem.current == null)
+				if (EventSystem.current != null && !EventSystem.current.IsPointerOverGameObject() || EventSystem.current == null)
 				{
                     velocityX += xSpeed * x * Time.deltaTime;
                     velocityY += ySpeed * y * Time.deltaTime;
@@ -71,8 +69,6 @@ public class OrbitalMouseCamera : MonoBehaviour
 			rotationXAxis -= velocityY;
 			rotationXAxis = ClampAngle(rotationXAxis, yMinLimit, yMaxLimit);
 			
-			Quaternion fromRotation = Quaternion.Euler(transform.rotation.eulerAngles.x, 
-			                                           transform.rotation.eulerAngles.y, 0);
 			Quaternion toRotation = Quaternion.Euler(rotationXAxis, rotationYAxis, 0);
 			Quaternion rotation = toRotation;
 						
