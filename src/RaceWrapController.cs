@@ -144,7 +144,6 @@ public class RaceWrapController : MonoBehaviour {
         PlayerCameraComp   = PlayerCamera.GetComponent<PlayerCamera>();
 
         // Тут активируем нужный путь
-        int[] sp_ants_count = new int[] { 0, 1, 2, 4, 5, 6};
 
         Transform spawnpoint_container = null;
         Transform path_container = null;
@@ -348,7 +347,6 @@ public class RaceWrapController : MonoBehaviour {
                     tr.Find("NeonParent").localPosition = NP;
                 }
 
-                Transform body_t            = tr.Find("body");
                 MeshRenderer body_mr        = null;
 
                 if (tr.Find("body") != null)
@@ -471,16 +469,16 @@ public class RaceWrapController : MonoBehaviour {
 
                     op_control.setRandomWander          = false;
                     
-                    CarInfo temp_car_info               = new CarInfo(tr);
-                    temp_car_info.CarControl            = cc;
-                    temp_car_info.OpControl             = op_control;
-                    temp_car_info.StatControl           = car.GetComponent<Statistics>();
-                    temp_car_info.VisTunControl         = car.GetComponent<InitializeVisualTuning>();
-                    temp_car_info.BasePower             = calculated_power;                    
+                    CarInfo rival_info                  = new CarInfo(tr);
+                    rival_info.CarControl               = cc;
+                    rival_info.OpControl                = op_control;
+                    rival_info.StatControl              = car.GetComponent<Statistics>();
+                    rival_info.VisTunControl            = car.GetComponent<InitializeVisualTuning>();
+                    rival_info.BasePower                = calculated_power;                    
                     init_vis_t.InitializeShadow();
                     // Запускаем контроллер, чтобы он проверил, нужно или нет ему включать объекты скрытия                    
-                    OpponentsCars.Add(temp_car_info);
-                    car.AddComponent<OpponentCollisionController>().Init(this, temp_car_info);
+                    OpponentsCars.Add(rival_info);
+                    car.AddComponent<OpponentCollisionController>().Init(this, rival_info);
                 }
                 car.AddComponent<SharedCarCollisionController>().Init(TrafficControl);
 
@@ -565,7 +563,7 @@ public class RaceWrapController : MonoBehaviour {
 
         // The fallen copy is destroyed after 5 seconds; the original pole stays inactive for the
         // rest of the race.
-        Destroy(pr.gameObject, 5);
+        Destroy(pr, 5);
     }     
 
     #endregion
@@ -616,7 +614,6 @@ public class RaceWrapController : MonoBehaviour {
     public void SetFinishRank(int _rank)
     {
         Debug.Log("SetFinishRank " + _rank + ", FinishRankCounter: " + FinishRankCounter);
-        _rank--;
         // The incoming rank is overwritten by the AI finish counter, so the player's place is the
         // number of rivals that finished before them; 0 means first. Callers passing 1 or 2 do not
         // change the result.
@@ -653,8 +650,8 @@ public class RaceWrapController : MonoBehaviour {
                 
         // Fraction of the current level bar already filled before this race. Example: bounds 100
         // and 300 with 150 RP gives (150-100)/200 = 0.25.
-        float fulevpb       = (UserRP - RPsmin) / (RPsmax - RPsmin);
-        float sulevpb       = 0;
+        float start_fill    = (UserRP - RPsmin) / (RPsmax - RPsmin);
+        float end_fill      = 0;
         
         if (new_lev != -1) 
         {
@@ -662,15 +659,15 @@ public class RaceWrapController : MonoBehaviour {
             // A value above 1 tells the results panel the bar wrapped into the next level.
             // Example: new level bounds 300 and 600 with 450 RP gives 1 + 150/300 = 1.5. The new
             // level is at least 2 here, so new_lev - 2 is a valid index.
-            sulevpb         = 1 + (UserNewRP - RPforL[new_lev - 2]) / (RPforL[new_lev - 1] - RPforL[new_lev - 2]);
+            end_fill        = 1 + (UserNewRP - RPforL[new_lev - 2]) / (RPforL[new_lev - 1] - RPforL[new_lev - 2]);
         }
         else
         {
-            sulevpb         = (UserNewRP - RPsmin) / (RPsmax - RPsmin);
+            end_fill        = (UserNewRP - RPsmin) / (RPsmax - RPsmin);
         }
 
         ARD.NewLevel        = new_lev;
-        Debug.Log("SP + EP = " + fulevpb + " + " + sulevpb + " - nl: " + new_lev);
+        Debug.Log("SP + EP = " + start_fill + " + " + end_fill + " - nl: " + new_lev);
         bool win_completed  = _rank == 0;
         if (win_completed)
         {
@@ -682,12 +679,11 @@ public class RaceWrapController : MonoBehaviour {
         }
 
         List<FinishRacerInfo> FFL   = new List<FinishRacerInfo>();
-        int ForColl1place           = -1;
+        int player_index            = -1;
         for (int i = 0; i < RankManager.instance.totalRacers; i++)
         {
             GameObject racer    = RankManager.instance.racerRanks[i].racer;
             string name         = racer.name;
-            Statistics rivalst  = racer.GetComponent<Statistics>();
             FinishRacerInfo FI  = new FinishRacerInfo();
             if (name != "Player")
             {
@@ -697,7 +693,7 @@ public class RaceWrapController : MonoBehaviour {
             }
             else
             {                
-                ForColl1place   = i;
+                player_index    = i;
                 FI.ID           = -1;
             }
             FFL.Add(FI);
@@ -706,17 +702,17 @@ public class RaceWrapController : MonoBehaviour {
         // The rank list comes from RankManager and may place the player differently from the
         // finish counter; the player entry is moved to the counter's place so the panel agrees
         // with the awarded prize.
-        if (ForColl1place != _rank)
+        if (player_index != _rank)
         {
-            Debug.Log("Correct finish rank " + ForColl1place + " -> " + _rank);
-            FFL.RemoveAt(ForColl1place);
+            Debug.Log("Correct finish rank " + player_index + " -> " + _rank);
+            FFL.RemoveAt(player_index);
             FinishRacerInfo FiL = new FinishRacerInfo();
             FiL.ID = -1;
             FFL.Insert(_rank, FiL);
         }
 
 
-        UIWrap.FillRaceResultsPanel(win_completed, ulev, fulevpb, sulevpb, PrizeMoney, PrizeRP, FFL);
+        UIWrap.FillRaceResultsPanel(win_completed, ulev, start_fill, end_fill, PrizeMoney, PrizeRP, FFL);
         SendAnalyticsInfo(win_completed ? 1 : 0);
         // Статистика после гонки останется у конечной сцены, отправленной в гонку
         MiddleSceneData.AfterRaceData                                   = ARD;
@@ -907,8 +903,7 @@ public class RaceWrapController : MonoBehaviour {
         }
 
         string name     = "BestTime" + Application.loadedLevelName.ToString() + BeforeRaceData.ReverseMode.ToString() + BeforeRaceData.RaceClass.ToString();
-        float best_time = PlayerPrefs.GetFloat(name, 0);
-        return best_time;
+        return PlayerPrefs.GetFloat(name, 0);
     }
     #endregion
 
@@ -926,10 +921,8 @@ public class RaceWrapController : MonoBehaviour {
         float deltaDistanceToCompet         = RaceManager.instance.raceDistance * BeforeRaceData.LapCount;        
 
         // Сортировка по рейтингу       
-        // Список соперников, которых нужно постепенно добавить в массив броска
-        List<CarInfo> tempListCarInfo       = new List<CarInfo>();
         // Rivals are sorted by rank every frame, so index 0 is the best-placed rival and the last
-        // index is the worst. The floats weights below depend on this order.
+        // index is the worst. The power weights below depend on this order.
         OpponentsCars.Sort(delegate(CarInfo _a, CarInfo _b) { return _a.StatControl.rank.CompareTo(_b.StatControl.rank); });
         bool userOnFirstPosition            = UserCarInfo.StatControl.rank == 1;
         // Last place means the player's rank equals the rival count plus one.
@@ -949,17 +942,17 @@ public class RaceWrapController : MonoBehaviour {
             roadMetersAverageToAccel        = 30;
             comparablePowerCoeficient       = 1.5f;
         }
-        float[] floats;
+        float[] rivalPowerWeights;
         // The weights give the leading rival full base power and the trailing rivals less. Any
         // count other than 3 uses two weights, so more than three rivals would index past the
         // array.
         if (OpponentsCars.Count == 3)
         {
-            floats                          = new float[] { 1f, 0.8f, 0.65f };
+            rivalPowerWeights               = new float[] { 1f, 0.8f, 0.65f };
         }
         else
         {
-            floats                          = new float[] { 1f, 0.65f };
+            rivalPowerWeights               = new float[] { 1f, 0.65f };
         }
 
         float powerCoefForWinningCarFromOpp = 1f;
@@ -1014,24 +1007,24 @@ public class RaceWrapController : MonoBehaviour {
         for (int i = 0; i < OpponentsCars.Count; i++)
         {
             
-            CarInfo tempCarInfo     = OpponentsCars[i];
+            CarInfo rival           = OpponentsCars[i];
 
             
             // Вычисляем, стоит ли сокрывать машину
-            Vector3 carPos          = tempCarInfo.CarControl.transform.position;
+            Vector3 carPos          = rival.CarControl.transform.position;
             float distToCam         = Vector3.Distance(carPos, PlayerCamera.transform.position);
-            tempCarInfo.UpdateHideObjVisState(!(distToCam > 10), !(distToCam > 60));
+            rival.UpdateHideObjVisState(distToCam <= 10, distToCam <= 60);
         
 
-            float useCarPower       = floats[i] * tempCarInfo.BasePower;
+            float useCarPower       = rivalPowerWeights[i] * rival.BasePower;
             // Rival torque is recomputed every frame from BasePower, so no adjustment builds up
             // across frames.
-            tempCarInfo.CarControl.engineTorque = useCarPower * powerCoefForWinningCarFromOpp; // Torque
+            rival.CarControl.engineTorque = useCarPower * powerCoefForWinningCarFromOpp; // Torque
 
             // Новый буст соперника            
             
         
-            tempCarInfo.CarControl.boost        = userMaximumBoost; // Boost
+            rival.CarControl.boost        = userMaximumBoost; // Boost
         }                 
                 
         if (ReturnToRoadTimer > 0)
@@ -1042,8 +1035,7 @@ public class RaceWrapController : MonoBehaviour {
         ExamineSpeedPercentTimer    -= Time.deltaTime;
         if (ExamineSpeedPercentTimer < 0 && !ForceDisabledReturnButton)
         {            
-            float userAccelSpeed        = UserCarController.CurrentSpeedKMH;
-            float speedPerc             = userAccelSpeed / ExamineSpeedPercentLastValue;
+            float userSpeedKMH          = UserCarController.CurrentSpeedKMH;
 
             // The button is offered only after 10 s of race time and before finishing, when the
             // car is at or below 10 km/h once the post-respawn grace period has run out, or when
@@ -1051,14 +1043,14 @@ public class RaceWrapController : MonoBehaviour {
             if (!ReturnButtonVis && UserCarInfo.StatControl.totalLapTimeCounter > 10 && !UserCarInfo.StatControl.finishedRace)
             {                
                 // Если перевернулись, то отключить автовумолчие для замены кнопки возврата на трассу, если в воздухе сначала, то стопит повышение в единицу
-                if (userAccelSpeed <= 10 && ReturnToRoadTimer <= 0 || UserCarInfo.TF.position.y < -60)
+                if (userSpeedKMH <= 10 && ReturnToRoadTimer <= 0 || UserCarInfo.TF.position.y < -60)
                 {                    
                     UIWrap.VisibleReturnButton(true);
                     ReturnButtonVis         = true;
                 }
             }
             else {
-                if (userAccelSpeed > 10)
+                if (userSpeedKMH > 10)
                 {
                     if (UserCarInfo.TF.position.y > -60)
                     {
@@ -1068,7 +1060,7 @@ public class RaceWrapController : MonoBehaviour {
                     
                 }
             }
-            ExamineSpeedPercentLastValue    = userAccelSpeed;
+            ExamineSpeedPercentLastValue    = userSpeedKMH;
             ExamineSpeedPercentTimer        = 0.2f;
         }
         
@@ -1085,7 +1077,6 @@ public class RaceWrapController : MonoBehaviour {
                 UserCarInfo.CarControl.boost = 500; 
                 UserNitroValue          = 0;
             }
-            int costil                  = Mathf.CeilToInt(UserNitroValue);
             UIWrap.UpdateUserNitroValueLine(UserNitroValue);
             // The forward push per second is (2.5 - 0.1·CarLevel)·(1 + 0.5·NitroLevel). Example:
             // car level 5 and nitro level 2 give 2.0·2 = 4 m/s per second. This keeps running on
@@ -1137,8 +1128,7 @@ public class RaceWrapController : MonoBehaviour {
     public bool PointInFOV(Vector3 _pos)
     {
         Vector3 screenPoint     = PlayerCamera.WorldToViewportPoint(_pos);
-        bool onScreen           = screenPoint.z > 0 && screenPoint.x > 0 && screenPoint.x < 1 && screenPoint.y > 0 && screenPoint.y < 1;
-        return onScreen;
+        return screenPoint.z > 0 && screenPoint.x > 0 && screenPoint.x < 1 && screenPoint.y > 0 && screenPoint.y < 1;
     }
 
     #region Методы взаимодействия с Nitro
@@ -1173,7 +1163,7 @@ public class RaceWrapController : MonoBehaviour {
         bool final_race_choosed             = PlayerPrefs.GetInt("FinalRace", 0) == 1;
         // First races and the final race force a specific rider ID into the list. Otherwise IDs 11
         // and 12 are excluded, so _limit must leave enough other IDs or the loop never ends.
-        bool first_white_handle_3_bas       = races_count < 1 || final_race_choosed;
+        bool force_rider_id                 = races_count < 1 || final_race_choosed;
         for (int i = 0; i < _count; i++)
         {
             int take_rider;
@@ -1185,25 +1175,25 @@ public class RaceWrapController : MonoBehaviour {
                 while (ids.Contains(take_rider));                
                 // Если номера девушек уже разлочены, то проверка неактуальна
             }
-            while (!first_white_handle_3_bas && (take_rider == 11 || take_rider == 12));
+            while (!force_rider_id && (take_rider == 11 || take_rider == 12));
 
             ids.Add(take_rider);
         }
 
-        if (first_white_handle_3_bas)
+        if (force_rider_id)
         {
-            int remove_index            = 0;
+            int forced_id               = 0;
             if (races_count == 0 || final_race_choosed)
             {
-                remove_index            = 12;
+                forced_id               = 12;
             }
             // The forced ID replaces the last pick unless it was already drawn, so IDs stay
             // unique.
-            if (!ids.Contains(remove_index))
+            if (!ids.Contains(forced_id))
             {
-                // The first race and the final race set remove_index to 12; all other cases keep
+                // The first race and the final race set forced_id to 12; all other cases keep
                 // 0.
-                ids[ids.Count - 1]      = remove_index;
+                ids[ids.Count - 1]      = forced_id;
             }
         }
         RacersIDs                       = ids.ToArray();
