@@ -24,7 +24,7 @@ public class EnterVisTunScreen : RT_UIBaseScreen
 		UIC.CameraControl.ChangeCamera(ECameraType.EnterVisTunCamera);
 		
 		RectTransform SelectorsRootRTF = SpoilerPlate.transform.root.gameObject.GetComponent<RectTransform>();
-		Camera MainCamTransform = GameObject.Find("Main Camera").GetComponent<Camera>();
+		Camera MainCam = GameObject.Find("Main Camera").GetComponent<Camera>();
 		
 		RectTransform[] ButtonsUp = {SpoilerPlate, SuspensionPlate, DisksPlate};
 		GameObject[] LocatorsObjects = 
@@ -59,7 +59,7 @@ public class EnterVisTunScreen : RT_UIBaseScreen
 				Pos.y += 0.15f;
 			}
 			
-			Vector3 PosOnScreen = MainCamTransform.WorldToScreenPoint(Pos);
+			Vector3 PosOnScreen = MainCam.WorldToScreenPoint(Pos);
 			
 			// Screen y grows upward, so this keeps the spoiler plate out of the top 15% of the
 			// screen; on a 1000 px high screen it is capped at y = 850.

@@ -44,11 +44,11 @@ public class VTUI_Switcher : VTUI_Element
 			// the shared loop variable.
 			int dir = (i == 0) ? -1 : +1;
 			
-			var clickEventPrev = new EventTrigger.Entry();
-            		clickEventPrev.eventID = EventTriggerType.PointerClick;
-            		clickEventPrev.callback.AddListener((eventData) => { ArrowHandler(dir); });
+			var clickEvent = new EventTrigger.Entry();
+            		clickEvent.eventID = EventTriggerType.PointerClick;
+            		clickEvent.callback.AddListener((eventData) => { ArrowHandler(dir); });
 
-            		Arrows[i].gameObject.GetComponent<EventTrigger>().triggers.Add(clickEventPrev);
+            		Arrows[i].gameObject.GetComponent<EventTrigger>().triggers.Add(clickEvent);
 		}
 
 		UpdateUIElement();

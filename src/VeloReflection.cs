@@ -32,18 +32,8 @@ public class VeloReflection : MonoBehaviour {
 	
 	// A full render (mask 63, all six faces) is used here to test whether cubemap rendering works;
 	// if it fails, reflections are turned off for good.
-	bool _std = UpdateCubemap(63);
-	    
-	    int _q = 2;
-	if(_q > 1) {
-		
-	     RenderCubeAvailable = _std ? 1 : -1;
-	    
-	    
-	}
-	else {
-	    RenderCubeAvailable = -1;
-	}
+	bool _rendered = UpdateCubemap(63);
+	RenderCubeAvailable = _rendered ? 1 : -1;
 	
 	if(RenderCubeAvailable == 1)
 	   gameObject.GetComponent<MeshRenderer>().material.SetTexture("_Cube", CubemapTexture);
@@ -56,11 +46,11 @@ public class VeloReflection : MonoBehaviour {
 	{
 	    // In this mode one face is drawn per frame, picked by frame count, so a full turn takes
 	    // six frames.
-	    int _framecount = (Time.frameCount % 6);
+	    int _face = Time.frameCount % 6;
 	    
-	    int _test = 1 << _framecount;
+	    int _faceMask = 1 << _face;
 	    
-	    UpdateCubemap(_test);
+	    UpdateCubemap(_faceMask);
 	}
 	else {
 	    
@@ -77,7 +67,7 @@ public class VeloReflection : MonoBehaviour {
 		}
 		else {
 		    
-		    ReflTime = 0.33333334f;
+		    ReflTime = 1f / 3f;
 		}
 	    }
 	}

@@ -217,7 +217,7 @@ public class VisTunScreen : RT_UIBaseScreen
         // assigned before the first invoke, or the section receives null.
         System.Func<int[], float> _handler = null;
 
-        System.Action _build_disk_section = new System.Action(() =>
+        System.Action _build_section = new System.Action(() =>
         {
             // Only one section exists at a time. The previous one is destroyed before its
             // replacement is built.
@@ -249,7 +249,7 @@ public class VisTunScreen : RT_UIBaseScreen
             return _price;
         });
 
-        _build_disk_section.Invoke();
+        _build_section.Invoke();
     }
 
     #endregion
@@ -277,13 +277,13 @@ public class VisTunScreen : RT_UIBaseScreen
             string[] _names_buf = new string[_group.SpList.Length];
             for (int i = 0; i < _group.SpList.Length; i++)
             {
-                DiskInfo _spInfo = _group.SpList[i];
+                DiskInfo _diskInfo = _group.SpList[i];
                 // _default_values is set only when the car's DiskID matches some ResId.
-                if (_currentId == _spInfo.ResId)
+                if (_currentId == _diskInfo.ResId)
                 {
-                    _default_values = new int[] { _spInfo.GroupID, i, _currentTyreId };
+                    _default_values = new int[] { _diskInfo.GroupID, i, _currentTyreId };
                 }
-                _names_buf[i] = _spInfo.Name;
+                _names_buf[i] = _diskInfo.Name;
             }
             _models.Add(_names_buf);
         }
@@ -370,7 +370,7 @@ public class VisTunScreen : RT_UIBaseScreen
 
         System.Func<int[], float> _handler = null;
 
-        System.Action _build_disk_section = new System.Action(() =>
+        System.Action _build_section = new System.Action(() =>
         {
             if (CurrentSection != null)
             {
@@ -409,7 +409,7 @@ public class VisTunScreen : RT_UIBaseScreen
             return _price;
         });
 
-        _build_disk_section.Invoke();
+        _build_section.Invoke();
     }
 
     #endregion
@@ -451,7 +451,7 @@ public class VisTunScreen : RT_UIBaseScreen
 
         System.Func<int[], float> _handler = null;
 
-        System.Action _build_disk_section = new System.Action(() =>
+        System.Action _build_section = new System.Action(() =>
         {
             if (CurrentSection != null)
             {
@@ -484,7 +484,7 @@ public class VisTunScreen : RT_UIBaseScreen
             return _price;
         });
 
-        _build_disk_section.Invoke();
+        _build_section.Invoke();
     }
 
     #endregion
@@ -503,27 +503,24 @@ public class VisTunScreen : RT_UIBaseScreen
             _currentLength = 1;
         }
 
-        List<string> _susp_range = new List<string>();
+        List<string> _length_range = new List<string>();
         float _from = 0.7f;
-        float _to = 1.3f;
         int _minCenterModel = -1;
         float _diff = -1;
-        float _curSuspPos = _currentLength;
 
         int _increment = 6;
-        float _sdIncrement = _to / _increment;
         // Seven lengths, 0.7..1.3 in 0.1 steps, shown as 70%..130%. The default is the step
         // nearest the stored length, so 1.0 selects index 3.
         for (int i = 0; i < _increment + 1; i++)
         {
             float _curStep = _from + i * 0.1f;
-            if (_diff == -1 || Mathf.Abs(_curStep - _curSuspPos) < _diff)
+            if (_diff == -1 || Mathf.Abs(_curStep - _currentLength) < _diff)
             {
                 _minCenterModel = i;
-                _diff = Mathf.Abs(_curStep - _curSuspPos);
+                _diff = Mathf.Abs(_curStep - _currentLength);
             }
             string _val = Mathf.RoundToInt(_curStep * 100).ToString() + "%";
-            _susp_range.Add(_val);
+            _length_range.Add(_val);
         }
 
         List<string> _sets = new List<string>();
@@ -579,7 +576,7 @@ public class VisTunScreen : RT_UIBaseScreen
                 {
                     new VTUI_Switcher(_labels[1], _sets.ToArray(), _cur_values[0]),
                     new VTUI_Switcher(_labels[2], _models[_cur_values[0]], _cur_values[1]),
-                    new VTUI_Switcher(_labels[3], _susp_range.ToArray(), _cur_values[2])
+                    new VTUI_Switcher(_labels[3], _length_range.ToArray(), _cur_values[2])
                 },
                 SpoilersCamerasSet,
                 _default_values,
@@ -646,7 +643,7 @@ public class VisTunScreen : RT_UIBaseScreen
 
         System.Func<int[], float> _handler = null;
 
-        System.Action _build_disk_section = new System.Action(() =>
+        System.Action _build_section = new System.Action(() =>
         {
             if (CurrentSection != null)
             {
@@ -681,7 +678,7 @@ public class VisTunScreen : RT_UIBaseScreen
             return _price;
         });
 
-        _build_disk_section.Invoke();
+        _build_section.Invoke();
     }
 
     #endregion
