@@ -4,10 +4,6 @@ public class SharedCarCollisionController : MonoBehaviour {
 
 	TrafficController TC;
 
-	public  SharedCarCollisionController() {
-
-	}
-
 	public void Init(TrafficController _tc) {
 		TC = _tc;
 	}

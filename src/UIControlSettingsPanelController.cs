@@ -19,7 +19,7 @@ public class UIControlSettingsPanelController : MonoBehaviour
         // A forced selection only highlights the stored choice. It sends no analytics and saves
         // nothing.
         SelectControlType((int)ControlSettings.CurrentControlType, true);
-        SelectBehaviourType((int)ControlSettings.BehaviourType, true);
+        SelectBehaviourType(ControlSettings.BehaviourType, true);
 
         // StaticLabels needs at least this many entries, in this order. Each text is upper-cased
         // after lookup.
@@ -54,8 +54,7 @@ public class UIControlSettingsPanelController : MonoBehaviour
         // Only ids 0 and 1 work here, because 1 - _id picks the other label to reset to white.
         var new_color = new Color(1.0f, 0.9f, 0.0f);
 
-        var ol = BahavioursLabels[_id];
-        ol.color = new_color;
+        BahavioursLabels[_id].color = new_color;
 
         BahavioursLabels[1 - _id].color = Color.white;
     }
@@ -78,8 +77,7 @@ public class UIControlSettingsPanelController : MonoBehaviour
         // Same two-choice rule as behaviours: the chosen outline turns yellow and the other turns
         // white.
         var new_color = new Color(1.0f, 0.9f, 0.0f);
-        var outl = TypeOutlines[_id];
-        outl.effectColor = new_color;
+        TypeOutlines[_id].effectColor = new_color;
 
         TypeOutlines[1 - _id].effectColor = Color.white;
     }

@@ -168,11 +168,11 @@ public class UIController : MonoBehaviour {
 		}
 		// Hiding always hides the notice. Showing only turns it on while a sale runs; with no sale
 		// it is left as it was.
-		if(!_vis || (_vis && _sale_active)) SaleNotificationGO.SetActiveRecursively(_vis);
+		if(!_vis || _sale_active) SaleNotificationGO.SetActiveRecursively(_vis);
 
 		bool _offer_available = GC.OfferControl.isOfferAvailable();
 		// Same rule as the sale notice, keyed on whether an offer is available.
-		if(!_vis || (_vis && _offer_available)) UniqueOfferNotificationGO.SetActiveRecursively(_vis);
+		if(!_vis || _offer_available) UniqueOfferNotificationGO.SetActiveRecursively(_vis);
 	}
 	#endregion
 
@@ -379,7 +379,7 @@ public class UIController : MonoBehaviour {
 		MenuGarageParent.SetActiveRecursively(_mode == MenuMode.Garage);
 		Price.rectTransform.parent.gameObject.SetActiveRecursively(_mode == MenuMode.Shop);
 		// The lock panel only shows in shop mode, and only for cars that need a DLC.
-		CarLockPanel.gameObject.gameObject.SetActiveRecursively(_mode == MenuMode.Shop && GC.CarsLoader.IsCurrentCarNeedDLC());
+		CarLockPanel.gameObject.SetActiveRecursively(_mode == MenuMode.Shop && GC.CarsLoader.IsCurrentCarNeedDLC());
 		VisibleCurrentGirl(_mode != MenuMode.None);
 		int _cars_count = GC.Data.BuyedCars.Count;
 		if(_mode == MenuMode.Garage) {

@@ -216,8 +216,7 @@ public class UIEventConroller : MonoBehaviour
         GC.SaveData();
 
         GarageSoundController.Instance.PlayUIClick();
-        int curr_comp = GC.UIControl.RacePanelControl.GetSelectedIndex();
-        GC.RacesDB.FillBeforeRaceInfo(curr_comp);
+        GC.RacesDB.FillBeforeRaceInfo(GC.UIControl.RacePanelControl.GetSelectedIndex());
         GC.UIControl.VisibleFullLoadingWindow(true);
     }
 

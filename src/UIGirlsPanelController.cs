@@ -85,7 +85,7 @@ public class UIGirlsPanelController : MonoBehaviour
     public void SetGirlSpriteState(int _girl_id, int _sprite_state)
     {
         var img = GirlsSprites[_girl_id];
-        Transform lock_img = ((RectTransform)img.rectTransform).GetChild(0);
+        Transform lock_img = img.rectTransform.GetChild(0);
         var color = Color.white;
 
         if (_sprite_state == 0)

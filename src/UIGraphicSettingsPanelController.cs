@@ -45,7 +45,6 @@ public class UIGraphicSettingsPanelController : MonoBehaviour
         // sits i * 365 right of the pattern, so low stays at the pattern's spot.
         for (int i = 2; i >= 0; i--)
         {
-            int id = i;
             var new_plate = MonoBehaviour.Instantiate(LevelPatternPlate.gameObject).GetComponent<RectTransform>();
             TempPlates.Add(new_plate.gameObject);
             new_plate.parent = LevelPatternPlate.parent;

@@ -77,16 +77,15 @@ public class UIMusicController : MonoBehaviour
         if (MusicController.Instance.AudioS.enabled)
             CurrentTrackTimer += Time.deltaTime;
 
-        int int_result = Mathf.FloorToInt(CurrentTrackTimer);
+        int whole_seconds = Mathf.FloorToInt(CurrentTrackTimer);
         // The label is rewritten only when the whole second changes. For example, 125.4 s shows
         // "02:05".
-        if (int_result != OldTimerFloorResult)
+        if (whole_seconds != OldTimerFloorResult)
         {
-            string pretty_seconds = string.Format("{0:00}:{1:00}", 
-                int_result / 60, int_result % 60);
-            TrackDurationLabel.text = pretty_seconds;
+            TrackDurationLabel.text = string.Format("{0:00}:{1:00}", 
+                whole_seconds / 60, whole_seconds % 60);
         }
-        OldTimerFloorResult = int_result;
+        OldTimerFloorResult = whole_seconds;
 
         if (GarageMode && FullPanelActived)
         {

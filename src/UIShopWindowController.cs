@@ -80,11 +80,11 @@ public class UIShopWindowController : MonoBehaviour {
 	}
 
 	public bool IsMainMenuOpened () {
-		return (CurrentSection == 0);
+		return (CurrentSection == (int)EShopSection.MainMenu);
 	}
 
 	public void ReturnHandler () {
-		ShowSection((int)EShopSection.MainMenu);
+		ShowSection(EShopSection.MainMenu);
 	}
 
 

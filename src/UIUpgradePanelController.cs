@@ -65,23 +65,23 @@ public class UIUpgradePanelController : MonoBehaviour {
 		    
 		    // Clones are made while the pattern is active so they start active; the pattern itself
 		    // is hidden again after the loop.
-		    RectTransform _tmppl = ((GameObject)Instantiate(UpgradePatternPlate.gameObject)).GetComponent<RectTransform>();
-		    TempPlates.Add(_tmppl.gameObject);
-		    _tmppl.parent = UpgradePatternPlate.parent;
+		    RectTransform _plate = ((GameObject)Instantiate(UpgradePatternPlate.gameObject)).GetComponent<RectTransform>();
+		    TempPlates.Add(_plate.gameObject);
+		    _plate.parent = UpgradePatternPlate.parent;
 		    
 		    Vector3 _tmp_pos = UpgradePatternPlate.localPosition;
 		    _tmp_pos.x += _i * 270;
 		    _tmp_pos.y -= _j * 250;
 		    
-		    _tmppl.localPosition = _tmp_pos;
+		    _plate.localPosition = _tmp_pos;
 		    
-		    _tmppl.localScale = Vector3.one;
+		    _plate.localScale = Vector3.one;
 		    
-		    _tmppl.Find("Title").gameObject.GetComponent<Text>().text = _upgrade_names[i].ToUpper();
+		    _plate.Find("Title").gameObject.GetComponent<Text>().text = _upgrade_names[i].ToUpper();
 		    
 		    // Icons load from Resources by one-based index, so plate 0 uses "UpgradeIcons/1".
 		    Sprite _tmpsprite = (Sprite)Resources.Load("UpgradeIcons/" + (i+1).ToString(), typeof(Sprite));
-		    _tmppl.gameObject.GetComponent<Image>().sprite = _tmpsprite;
+		    _plate.gameObject.GetComponent<Image>().sprite = _tmpsprite;
 		    
 		    int _lvl = _upgrade_levels[i];
 		    // Level 2 is treated as the cap: such a plate shows only its level, no diff or price,
@@ -89,13 +89,13 @@ public class UIUpgradePanelController : MonoBehaviour {
 		    bool _is_for_max_lvl = _lvl == 2;
 		    
 		    
-		    _tmppl.Find("Level").gameObject.GetComponent<Text>().text = string.Format(
+		    _plate.Find("Level").gameObject.GetComponent<Text>().text = string.Format(
 			Localiz.Dict["UpgLevelLabel"].ToUpper(),
 			_is_for_max_lvl ? _lvl.ToString() : _lvl.ToString() + "->" + (_lvl+1).ToString()
 		    );
-		    _tmppl.Find("Diff").gameObject.GetComponent<Text>().text = _is_for_max_lvl ? string.Empty :
+		    _plate.Find("Diff").gameObject.GetComponent<Text>().text = _is_for_max_lvl ? string.Empty :
 		    string.Format(Localiz.Structs["UpgDiffLabels"][0], Mathf.RoundToInt(_upgrade_diffs[i]));
-		    _tmppl.Find("Price").gameObject.GetComponent<Text>().text = _is_for_max_lvl ? string.Empty : Localiz.Money(_upgrade_prices[i]);
+		    _plate.Find("Price").gameObject.GetComponent<Text>().text = _is_for_max_lvl ? string.Empty : Localiz.Money(_upgrade_prices[i]);
 		    
 		    if(!_is_for_max_lvl) {
 		    
@@ -106,13 +106,13 @@ public class UIUpgradePanelController : MonoBehaviour {
 			EventTrigger.Entry entry = new EventTrigger.Entry();
 			entry.eventID = EventTriggerType.PointerClick;
 			entry.callback.AddListener((eventData) => { UpgradeButtonHandler(_ti); });
-			_tmppl.gameObject.GetComponent<EventTrigger>().triggers.Add(entry);
+			_plate.gameObject.GetComponent<EventTrigger>().triggers.Add(entry);
 
 		    }
 		    else {
 			
-			_tmppl.gameObject.GetComponent<Button>().enabled = false;
-			_tmppl.gameObject.GetComponent<Image>().color = new Color(0.2f, 0.2f, 0.2f, 1f);
+			_plate.gameObject.GetComponent<Button>().enabled = false;
+			_plate.gameObject.GetComponent<Image>().color = new Color(0.2f, 0.2f, 0.2f, 1f);
 			
 		    }
 		    

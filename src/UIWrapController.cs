@@ -179,8 +179,6 @@ public class UIWrapController : MonoBehaviour {
 
 	public void UpdatePauseAdviceLabel() {
 		
-	    string _diff_label = string.Empty;
-	    
 	    // The advice index range 0 to 5 assumes "Advices" holds at least six entries.
 	    int _ind = UnityEngine.Random.RandomRange(0,6);
 	    
@@ -456,8 +454,6 @@ public class UIWrapController : MonoBehaviour {
 		if(_best == 0)
 			return "--:--:---";
 		
-		string _tmp_resrepr = "{0:00}:{1:00}:{2:000}";
-		
 		int _tmp_ms = (int)( (_best - Mathf.FloorToInt(_best) ) * 1000);
 		
 		int _tmp_sec = Mathf.FloorToInt(_best);
@@ -465,9 +461,7 @@ public class UIWrapController : MonoBehaviour {
 		int _tmp_min = _tmp_sec / 60;
 		_tmp_sec = _tmp_sec % 60;
 		
-		_tmp_resrepr = string.Format(_tmp_resrepr, _tmp_min, _tmp_sec, _tmp_ms);
-		
-		return _tmp_resrepr;
+		return string.Format("{0:00}:{1:00}:{2:000}", _tmp_min, _tmp_sec, _tmp_ms);
 	} 
 	
 	public void UpdateBestTime() {
@@ -475,8 +469,6 @@ public class UIWrapController : MonoBehaviour {
 	}
 	
 	public void SetLapTimesLabels(string _current, string _prev, string _total) {
-		
-		string[] _lapLabels = Localiz.Structs["RaceUITimesLabels"];
 		
 		CurrentLapTimeLabel.text = _current;
 	}
@@ -492,13 +484,11 @@ public class UIWrapController : MonoBehaviour {
 	}
 	
 	public void SetSpeedLabels(int _speed) {
-		string[] _otherLabels = Localiz.Structs["RaceUIOthersLabels"];
-		
 		if(_speed > MaxSpeed) {
 			MaxSpeed = _speed;
 		}
 		
-		CurrentSpeedLabel.text = Mathf.RoundToInt(_speed).ToString();
+		CurrentSpeedLabel.text = _speed.ToString();
 	}
 	
 	/// <summary>
