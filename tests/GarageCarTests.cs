@@ -3,8 +3,8 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// The garage's car jobs. Each test plays a new game to the garage, owning the Bandit (80) with 7.72
-// money; the +10 cheat button pays for more.
+// What the player does with cars in the garage. Each test plays a new game to the garage, owning
+// the Bandit (80) with 7.72 money; the +10 cheat button pays for more.
 public class GarageCarTests
 {
 	[Fact]
