@@ -48,14 +48,14 @@ public class CarShadowReflectionControl : MonoBehaviour
 		Renders = new List<MeshRenderer>();
 		DelayedColors = new List<DelayedColor>();
 		MemoryColors = new List<MemoryColor>();
-		RecursivellyFindMeshRenderers(transform);
+		FindChildMeshRenderers(transform);
 	}
 
 	/// <summary>
 	/// Only direct children are scanned. The root's own renderer and deeper descendants are not
 	/// collected.
 	/// </summary>
-	public void RecursivellyFindMeshRenderers(Transform _tf)
+	public void FindChildMeshRenderers(Transform _tf)
 	{
 		for (int i = 0; i < _tf.childCount; i++)
 		{
